@@ -1,0 +1,14 @@
+using Cardio.Core;
+using AD.Plugins.Geofence;
+
+namespace Cardio.Core
+{
+	/// <summary>
+	/// Registers or unregisters the waypoints as a single set.
+	/// </summary>
+	public interface IGeofenceRegistrarService
+	{ 
+		void RegisterWaypoints ();
+		void UnregisterWaypoints ();
+	}
+}

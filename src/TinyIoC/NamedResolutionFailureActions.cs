@@ -1,0 +1,11 @@
+namespace TinyIoC
+{
+    /// <summary>
+    /// What to do when a named registration is missing: try the unnamed one, or fail.
+    /// </summary>
+    public enum NamedResolutionFailureActions
+    {
+        AttemptUnnamedResolution,
+        Fail
+    }
+}
