@@ -72,8 +72,7 @@ namespace CardioDroid
 		private void InitMonitorService()
 		{
 			_monitorService = Resolver.Resolve<IActivePathMonitorService>();
-			// This takes a single snapshot when the service is created; it is not re-read when the
-			// app later moves between foreground and background.
+			// A first snapshot; the loop in OnHandleIntent reads it again on each turn.
 			_monitorService.IsAppOnForeground = IsAppOnForeground;
 			// Leaving the path in the background posts a notification that leads back to
 			// ImReadyActivity, then ends the session.
@@ -185,6 +184,7 @@ namespace CardioDroid
 			while (_onPath)
 			{
 				Thread.Sleep(TimeSpan.FromSeconds(5));
+				_monitorService.IsAppOnForeground = IsAppOnForeground;
 				_monitorService.LastTrackedLocation = _lastLocation;
 			}
 		}

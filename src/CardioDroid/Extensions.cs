@@ -33,7 +33,7 @@ namespace CardioDroid
 				deltaLong = (2 * Math.PI) - deltaLong;
 			}
 
-			var angle = Math.Acos((Math.Sin(lat2) * Math.Sin(lat1)) + (Math.Cos(lat2) * Math.Cos(lat1) * Math.Cos(deltaLong)));
+			var angle = Math.Acos(Math.Min(1.0, (Math.Sin(lat2) * Math.Sin(lat1)) + (Math.Cos(lat2) * Math.Cos(lat1) * Math.Cos(deltaLong))));
 			// The arc is the central-angle share of a 40000 km circumference, so a quarter turn
 			// (π/2) gives 10000 km.
 			distance = (earthCircumference * angle) / (2 * Math.PI);
@@ -59,7 +59,7 @@ namespace CardioDroid
 				deltaLong = (2 * Math.PI) - deltaLong;
 			}
 
-			var angle = Math.Acos((Math.Sin(lat2) * Math.Sin(lat1)) + (Math.Cos(lat2) * Math.Cos(lat1) * Math.Cos(deltaLong)));
+			var angle = Math.Acos(Math.Min(1.0, (Math.Sin(lat2) * Math.Sin(lat1)) + (Math.Cos(lat2) * Math.Cos(lat1) * Math.Cos(deltaLong))));
 			distance = (earthCircumference * angle) / (2 * Math.PI);
 
 			return new Distance(distance, DistanceUnit.Km);

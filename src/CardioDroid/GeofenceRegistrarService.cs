@@ -6,16 +6,12 @@ using Android.Gms.Common;
 using Android.Gms.Common.Apis;
 using Android.Gms.Location;
 using Android.Runtime;
-using Z1.Droid.LocationManager;
-using com.xamarin.recipes.geofencing;
 using Debug = Android.Util.Log;
 using AD;
 using Android.OS;
 
 using Cardio.Core;
 using Geo.Gps.Serialization.Xml.Gpx.Gpx11;
-using Geo.Gps.Serialization.Xml.Gpx;
-using Geo.Gps.Serialization.Xml.Gpx.Gpx10;
 
 using Java.Lang;
 using System.Collections.Generic;

@@ -401,7 +401,7 @@ namespace CardioDroid
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView (Resource.Layout.ready);
+            SetContentView (Resource.Layout.ImReady);
 
             self = new WeakReference(this);
 
@@ -1003,6 +1003,7 @@ namespace CardioDroid
                 }
                 else
                 {
+                    _activePathService.PathSelected = false;
                     ViewConfiguration = INITIAL;
                 }
             }

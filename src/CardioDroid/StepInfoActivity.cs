@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.Widget;
 using Cardio.Core;
 using Android.Util;
-using Geo.Gps.Serialization.Xml.Gpx;
 using Android.Content;
 using AD;
 using Android.Support.V4.View;
@@ -50,8 +49,7 @@ namespace CardioDroid
 			log.Debug (TAG, "Titolo2: {0}", step.Info.Titolo2);
 			log.Debug (TAG, "Descrizione: {0}", step.Info.Descrizione);
 
-			// StepNumber is zero-based, so the first phase is shown as 1; the same value goes in
-			// the Borg label.
+			// StepNumber is zero-based, so the first phase is shown as 1.
 			int faseNo = step.StepNumber + 1;
 
 			SetContentView (Resource.Layout.StepInfo);
@@ -69,7 +67,7 @@ namespace CardioDroid
 			descrizione.Text  = step.Info.Descrizione;
 
 			var borgValue = FindViewById<TextView> (Resource.Id.borg_value);
-			borgValue.Text  = faseNo.ToString();
+			borgValue.Text  = step.Info.GradoDiAffaticamento;
 
 			var floor = step.Info.GradoDiAffaticamentoMin;
 			var ceil = step.Info.GradoDiAffaticamentoMax;
@@ -88,14 +86,10 @@ namespace CardioDroid
 			alfaButtonStartStep.Click += (sender, e) => {
                 var readStore = Resolver.Resolve<IFileStore>();
                 
-                // The saved state is updated only when a session file already exists, so the first
-                // phase never creates it here.
-                if (readStore.Exists("session_state.dat"))
-                {
-                    SessionState pathSaveState = activePath.GetPathState();
-                    pathSaveState.CurrentStep = Resolver.Resolve<IGeofenceHandlerService>().CurrentStepNo;
-                    readStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(pathSaveState));
-                }
+                // The saved state is written at every phase, so a walk can be restored on the next launch.
+                SessionState pathSaveState = activePath.GetPathState();
+                pathSaveState.CurrentStep = Resolver.Resolve<IGeofenceHandlerService>().CurrentStepNo;
+                readStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(pathSaveState));
 
                 // Only the first phase starts the background monitor and resets the geofence step
                 // counter before the path starts.

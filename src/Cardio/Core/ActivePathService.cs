@@ -201,7 +201,7 @@ namespace Cardio.Core
 			{
 				if (!IsRunning)
 				{
-					return TimeSpan.Zero;
+					return _savedTime;
 				}
 				else
 				{

@@ -4,7 +4,6 @@ using Geo;
 using Geo.Measure;
 using Geo.Gps;
 using System.Timers;
-using Geo.Gps.Matching;
 using Geo.Abstractions.Interfaces;
 using Geo.Gps.Serialization.Xml.Gpx.Gpx11;
 

@@ -2,7 +2,6 @@ using System;
 using Geo;
 using Geo.Gps;
 using Geo.Measure;
-using Geo.Reflection;
 
 namespace Cardio.Core
 {

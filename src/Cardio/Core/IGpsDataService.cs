@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Geo;
 using Geo.Gps;
-using Geo.Gps.Nmea;
 using Geo.Gps.Serialization;
-using Geo.Gps.Serialization.Xml;
 using Geo.Gps.Serialization.Xml.Gpx.Gpx11;
 
 namespace Cardio.Core
