@@ -3,7 +3,6 @@ using TinyIoC;
 using AD.IoC;
 using System.Reflection;
 using AD.IoC.TinyIoC;
-using AD.Preferences.Droid;
 using AD.TypeExtensions;
 
 namespace AD

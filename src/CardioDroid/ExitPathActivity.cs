@@ -4,7 +4,6 @@ using Android.Widget;
 using Android.Content.PM;
 using Android.Content;
 using Android.Util;
-using Android.Support.V4.View;
 using Cardio.Core;
 using Android.Gms.Maps.Model;
 using Android.Gms.Maps;
@@ -28,7 +27,7 @@ namespace CardioDroid
 		{
 			base.OnCreate (bundle);
 
-			SetContentView (Resource.Layout.ExitPath);
+			SetContentView (Resource.Layout.ExitPathLayout);
 
 			var alfaButtonContinuePath = FindViewById<Button>(Resource.Id.continue_path_button);
 			

@@ -19,7 +19,7 @@ namespace CardioDroid
 			base.OnCreate (bundle);
 
 		
-			SetContentView (Resource.Layout.FinishPath);
+			SetContentView (Resource.Layout.FinishLayout);
 
 			var alfaButtonGoToMenu = FindViewById<Button>(Resource.Id.goto_menu_button);
 

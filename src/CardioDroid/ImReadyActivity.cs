@@ -25,7 +25,6 @@ using Splunk.Mint;
 
 using Geo.Gps;
 using System.Threading.Tasks;
-using System.Diagnostics;
 using Creuna.MonoDroid.PageHelper;
 
 namespace CardioDroid

@@ -10,7 +10,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Cardio.Core;
-using Creuna.PageHelper;
 using Geo;
 using Android.Runtime;
 using Android.Gms.Maps;
@@ -40,7 +39,7 @@ namespace CardioDroid
 
 			var poi = poiData.TryGetPOIByCoords(new Coordinate(lat, lon));		
 
-            SetContentView(Resource.Layout.PointOfInterestDetail);
+            SetContentView(Resource.Layout.POIDetailsLayout);
 
             var pathTitle = FindViewById<TextView>(Resource.Id.path_title_label_name);
 

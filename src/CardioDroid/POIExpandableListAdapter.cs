@@ -81,7 +81,7 @@ namespace CardioDroid
         
             if (view == null)
             {
-                view = _context.LayoutInflater.Inflate(Resource.Layout.PointOfInterestListItem, null);
+                view = _context.LayoutInflater.Inflate(Resource.Layout.POICellLayout, null);
             }
 
             var child = ((POIChild)GetChild(groupPosition, childPosition)).POI;
@@ -133,7 +133,7 @@ namespace CardioDroid
         public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
         {
             // convertView is ignored, so a new header is inflated on every call.
-            View view = _context.LayoutInflater.Inflate(Resource.Layout.PointOfInterestListHeaderItem, null);
+            View view = _context.LayoutInflater.Inflate(Resource.Layout.POIGroupLayout, null);
 
             string category = ((POIHeader)GetGroup(groupPosition)).POIGroup.Category;
             

@@ -63,7 +63,7 @@ namespace CardioDroid
 		{
 			base.OnCreate(bundle);
 
-			SetContentView(Resource.Layout.POIListView); 
+			SetContentView(Resource.Layout.PathDescription); 
 
 			var data = Resolver.Resolve<IActivePathService>();
 			// The info layout is looked up by reflection as "Info" plus the path name with spaces

@@ -9,7 +9,6 @@ using Android.Graphics.Drawables;
 using AD;
 using Cardio.Core;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Android.Content.PM;
 using Android.Graphics;
 
@@ -88,7 +87,7 @@ namespace CardioDroid
 			View view = convertView;
 			StepAnnotation step = ((SessionChild)GetChild (groupPosition, childPosition)).Step;
 			if (view == null) {
-				view = _context.LayoutInflater.Inflate (Resource.Layout.CardioRecordChildItem, null);
+				view = _context.LayoutInflater.Inflate (Resource.Layout.RecordListItem, null);
 			}
 
 			view = view.FindViewById<LinearLayout> (Resource.Id.linearLayoutRecordItemContainer);
@@ -208,7 +207,7 @@ namespace CardioDroid
 			View view = convertView;
 			Session session = ((SessionHeader)GetGroup (groupPosition)).Session;
 			if (view == null) {
-				view = _context.LayoutInflater.Inflate (Resource.Layout.CardioRecordGroupItem, null);
+				view = _context.LayoutInflater.Inflate (Resource.Layout.RecordListGroupHeader, null);
 			}
 
 			view = view.FindViewById<LinearLayout> (Resource.Id.linearLayoutRecordGroupContainer);
@@ -340,7 +339,7 @@ namespace CardioDroid
 			base.OnCreate (bundle);
 
 			// Set our view from the layout resource
-			SetContentView (Resource.Layout.RecordActivity);
+			SetContentView (Resource.Layout.RecordLayout);
 
 			FindViewById (Resource.Id.imgvButtonClose).Click += (object sender, EventArgs e) => {
 				Finish ();

@@ -8,6 +8,35 @@ namespace CardioDroid {
 	/// </summary>
 	public partial class Resource {
 		
+		public class Attribute {
+			
+			// aapt resource value: 0x7f0100fe
+			public const int customFont = 2130772222;
+			
+			static Attribute() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Attribute() {
+			}
+		}
+		
+		public class Color {
+			
+			// aapt resource value: 0x7f0b005e
+			public const int CardioBlue = 2131427422;
+			
+			// aapt resource value: 0x7f0b005f
+			public const int GreyCardio = 2131427423;
+			
+			static Color() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Color() {
+			}
+		}
+		
 		public class Drawable {
 			
 			// aapt resource value: 0x7f020000
@@ -540,6 +569,27 @@ namespace CardioDroid {
 			
 			// aapt resource value: 0x7f0200b0
 			public const int notification_template_icon_bg = 2130837680;
+			
+			// aapt resource value: 0x7f0200b1
+			public const int prossimamente = 2130837681;
+			
+			// aapt resource value: 0x7f0200b2
+			public const int website_button = 2130837682;
+			
+			// aapt resource value: 0x7f0200b3
+			public const int mappa_button = 2130837683;
+			
+			// aapt resource value: 0x7f0200b4
+			public const int document_button = 2130837684;
+			
+			// aapt resource value: 0x7f0200b5
+			public const int path_selector = 2130837685;
+			
+			// aapt resource value: 0x7f0200b6
+			public const int ic_action_warning = 2130837686;
+			
+			// aapt resource value: 0x7f0200b7
+			public const int icon = 2130837687;
 			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1316,6 +1366,363 @@ namespace CardioDroid {
 			// aapt resource value: 0x7f0c001e
 			public const int wrap_content = 2131492894;
 			
+			// aapt resource value: 0x7f0c00ff
+			public const int FatigueGradeRow = 2131493119;
+			
+			// aapt resource value: 0x7f0c0100
+			public const int TempoRow = 2131493120;
+			
+			// aapt resource value: 0x7f0c0101
+			public const int actual_time_layout = 2131493121;
+			
+			// aapt resource value: 0x7f0c0102
+			public const int arrow_clock = 2131493122;
+			
+			// aapt resource value: 0x7f0c0103
+			public const int arrow_effort = 2131493123;
+			
+			// aapt resource value: 0x7f0c0104
+			public const int back_button = 2131493124;
+			
+			// aapt resource value: 0x7f0c0105
+			public const int back_button_bar = 2131493125;
+			
+			// aapt resource value: 0x7f0c0106
+			public const int borgTitle = 2131493126;
+			
+			// aapt resource value: 0x7f0c0107
+			public const int borg_value = 2131493127;
+			
+			// aapt resource value: 0x7f0c0108
+			public const int borg_view = 2131493128;
+			
+			// aapt resource value: 0x7f0c0109
+			public const int btnBack = 2131493129;
+			
+			// aapt resource value: 0x7f0c010a
+			public const int btnBack2gps = 2131493130;
+			
+			// aapt resource value: 0x7f0c010b
+			public const int btnContinue = 2131493131;
+			
+			// aapt resource value: 0x7f0c010c
+			public const int btnMa2gps = 2131493132;
+			
+			// aapt resource value: 0x7f0c010d
+			public const int btnReady = 2131493133;
+			
+			// aapt resource value: 0x7f0c010e
+			public const int btn_more_info = 2131493134;
+			
+			// aapt resource value: 0x7f0c010f
+			public const int btn_start = 2131493135;
+			
+			// aapt resource value: 0x7f0c0110
+			public const int btn_start_path = 2131493136;
+			
+			// aapt resource value: 0x7f0c0111
+			public const int btn_stop = 2131493137;
+			
+			// aapt resource value: 0x7f0c0112
+			public const int button1 = 2131493138;
+			
+			// aapt resource value: 0x7f0c0113
+			public const int button3 = 2131493139;
+			
+			// aapt resource value: 0x7f0c0114
+			public const int buttonStartPath = 2131493140;
+			
+			// aapt resource value: 0x7f0c0115
+			public const int buttonStepRiferimento = 2131493141;
+			
+			// aapt resource value: 0x7f0c0116
+			public const int buttonStepRiferimento2 = 2131493142;
+			
+			// aapt resource value: 0x7f0c0117
+			public const int buttonStepRiferimento3 = 2131493143;
+			
+			// aapt resource value: 0x7f0c0118
+			public const int button_address = 2131493144;
+			
+			// aapt resource value: 0x7f0c0119
+			public const int button_e_mail = 2131493145;
+			
+			// aapt resource value: 0x7f0c011a
+			public const int button_phone_number = 2131493146;
+			
+			// aapt resource value: 0x7f0c011b
+			public const int button_web_site = 2131493147;
+			
+			// aapt resource value: 0x7f0c011c
+			public const int buttonmusiclist = 2131493148;
+			
+			// aapt resource value: 0x7f0c011d
+			public const int buttonstartstep = 2131493149;
+			
+			// aapt resource value: 0x7f0c011e
+			public const int cardio_value = 2131493150;
+			
+			// aapt resource value: 0x7f0c011f
+			public const int category_label = 2131493151;
+			
+			// aapt resource value: 0x7f0c0120
+			public const int clockTitle = 2131493152;
+			
+			// aapt resource value: 0x7f0c0121
+			public const int clock_view = 2131493153;
+			
+			// aapt resource value: 0x7f0c0122
+			public const int constant_time = 2131493154;
+			
+			// aapt resource value: 0x7f0c0123
+			public const int continue_path_button = 2131493155;
+			
+			// aapt resource value: 0x7f0c0124
+			public const int descriptiontxt = 2131493156;
+			
+			// aapt resource value: 0x7f0c0125
+			public const int duration_value = 2131493157;
+			
+			// aapt resource value: 0x7f0c0126
+			public const int editText1 = 2131493158;
+			
+			// aapt resource value: 0x7f0c0127
+			public const int efforturlbl = 2131493159;
+			
+			// aapt resource value: 0x7f0c0128
+			public const int emptyRecords = 2131493160;
+			
+			// aapt resource value: 0x7f0c0129
+			public const int estimated_time_layout = 2131493161;
+			
+			// aapt resource value: 0x7f0c012a
+			public const int expandableListView1 = 2131493162;
+			
+			// aapt resource value: 0x7f0c012b
+			public const int faselbl = 2131493163;
+			
+			// aapt resource value: 0x7f0c012c
+			public const int fasenamelbl = 2131493164;
+			
+			// aapt resource value: 0x7f0c012d
+			public const int footer_inner_layout = 2131493165;
+			
+			// aapt resource value: 0x7f0c012e
+			public const int footer_layout = 2131493166;
+			
+			// aapt resource value: 0x7f0c012f
+			public const int goto_menu_button = 2131493167;
+			
+			// aapt resource value: 0x7f0c0130
+			public const int header_layout = 2131493168;
+			
+			// aapt resource value: 0x7f0c0131
+			public const int icon_arrow = 2131493169;
+			
+			// aapt resource value: 0x7f0c0132
+			public const int icon_info = 2131493170;
+			
+			// aapt resource value: 0x7f0c0133
+			public const int imgvButtonClose = 2131493171;
+			
+			// aapt resource value: 0x7f0c0134
+			public const int info_desc = 2131493172;
+			
+			// aapt resource value: 0x7f0c0135
+			public const int layout_footer = 2131493173;
+			
+			// aapt resource value: 0x7f0c0136
+			public const int layout_footer_items = 2131493174;
+			
+			// aapt resource value: 0x7f0c0137
+			public const int linearLayoutRecordGroupContainer = 2131493175;
+			
+			// aapt resource value: 0x7f0c0138
+			public const int linearLayoutRecordItemContainer = 2131493176;
+			
+			// aapt resource value: 0x7f0c0139
+			public const int linearLayoutRowContainer = 2131493177;
+			
+			// aapt resource value: 0x7f0c013a
+			public const int main_layout = 2131493178;
+			
+			// aapt resource value: 0x7f0c013b
+			public const int next_path = 2131493179;
+			
+			// aapt resource value: 0x7f0c013c
+			public const int okButton = 2131493180;
+			
+			// aapt resource value: 0x7f0c013d
+			public const int pathTitleInfoView = 2131493181;
+			
+			// aapt resource value: 0x7f0c013e
+			public const int path_data_layout = 2131493182;
+			
+			// aapt resource value: 0x7f0c013f
+			public const int path_indicator = 2131493183;
+			
+			// aapt resource value: 0x7f0c0140
+			public const int path_info = 2131493184;
+			
+			// aapt resource value: 0x7f0c0141
+			public const int path_summary_layout = 2131493185;
+			
+			// aapt resource value: 0x7f0c0142
+			public const int path_title_label_name = 2131493186;
+			
+			// aapt resource value: 0x7f0c0143
+			public const int poiContainer = 2131493187;
+			
+			// aapt resource value: 0x7f0c0144
+			public const int poiList = 2131493188;
+			
+			// aapt resource value: 0x7f0c0145
+			public const int poi_description = 2131493189;
+			
+			// aapt resource value: 0x7f0c0146
+			public const int poi_label_name = 2131493190;
+			
+			// aapt resource value: 0x7f0c0147
+			public const int poi_name = 2131493191;
+			
+			// aapt resource value: 0x7f0c0148
+			public const int poi_orario = 2131493192;
+			
+			// aapt resource value: 0x7f0c0149
+			public const int poi_sub_name = 2131493193;
+			
+			// aapt resource value: 0x7f0c014a
+			public const int previous_path = 2131493194;
+			
+			// aapt resource value: 0x7f0c014b
+			public const int ready_info_layout = 2131493195;
+			
+			// aapt resource value: 0x7f0c014c
+			public const int ready_mapFragment = 2131493196;
+			
+			// aapt resource value: 0x7f0c014d
+			public const int recorderButton = 2131493197;
+			
+			// aapt resource value: 0x7f0c014e
+			public const int scrollInfoView = 2131493198;
+			
+			// aapt resource value: 0x7f0c014f
+			public const int sendMail = 2131493199;
+			
+			// aapt resource value: 0x7f0c0150
+			public const int session_controls_layout = 2131493200;
+			
+			// aapt resource value: 0x7f0c0151
+			public const int start_path_layout = 2131493201;
+			
+			// aapt resource value: 0x7f0c0152
+			public const int steplayout = 2131493202;
+			
+			// aapt resource value: 0x7f0c0153
+			public const int steps_listview = 2131493203;
+			
+			// aapt resource value: 0x7f0c0154
+			public const int stepscell = 2131493204;
+			
+			// aapt resource value: 0x7f0c0155
+			public const int tabInfo = 2131493205;
+			
+			// aapt resource value: 0x7f0c0156
+			public const int tabPoi = 2131493206;
+			
+			// aapt resource value: 0x7f0c0157
+			public const int timeurlbl = 2131493207;
+			
+			// aapt resource value: 0x7f0c0158
+			public const int title1lbl = 2131493208;
+			
+			// aapt resource value: 0x7f0c0159
+			public const int title2lbl = 2131493209;
+			
+			// aapt resource value: 0x7f0c015a
+			public const int titleStep = 2131493210;
+			
+			// aapt resource value: 0x7f0c015b
+			public const int title_bar_layout_title = 2131493211;
+			
+			// aapt resource value: 0x7f0c015c
+			public const int txt_actual_time = 2131493212;
+			
+			// aapt resource value: 0x7f0c015d
+			public const int txt_estimated_time = 2131493213;
+			
+			// aapt resource value: 0x7f0c015e
+			public const int txt_header_title = 2131493214;
+			
+			// aapt resource value: 0x7f0c015f
+			public const int txt_path_desc = 2131493215;
+			
+			// aapt resource value: 0x7f0c0160
+			public const int txt_path_dz = 2131493216;
+			
+			// aapt resource value: 0x7f0c0161
+			public const int txt_path_lenght = 2131493217;
+			
+			// aapt resource value: 0x7f0c0162
+			public const int txt_path_title = 2131493218;
+			
+			// aapt resource value: 0x7f0c0163
+			public const int txt_step_description_number = 2131493219;
+			
+			// aapt resource value: 0x7f0c0164
+			public const int txtvCardiacRowContainer = 2131493220;
+			
+			// aapt resource value: 0x7f0c0165
+			public const int txtvFatigueGrade = 2131493221;
+			
+			// aapt resource value: 0x7f0c0166
+			public const int txtvFatigueGradeTitle = 2131493222;
+			
+			// aapt resource value: 0x7f0c0167
+			public const int txtvRecordActivity = 2131493223;
+			
+			// aapt resource value: 0x7f0c0168
+			public const int txtvRecordDate = 2131493224;
+			
+			// aapt resource value: 0x7f0c0169
+			public const int txtvRecordFrequency = 2131493225;
+			
+			// aapt resource value: 0x7f0c016a
+			public const int txtvRecordFrequencyTitle = 2131493226;
+			
+			// aapt resource value: 0x7f0c016b
+			public const int txtvRecordIntensity = 2131493227;
+			
+			// aapt resource value: 0x7f0c016c
+			public const int txtvRecordTime = 2131493228;
+			
+			// aapt resource value: 0x7f0c016d
+			public const int txtvStandarRowContainer = 2131493229;
+			
+			// aapt resource value: 0x7f0c016e
+			public const int txtvTime = 2131493230;
+			
+			// aapt resource value: 0x7f0c016f
+			public const int txtvTimeTitle = 2131493231;
+			
+			// aapt resource value: 0x7f0c0170
+			public const int video_view1 = 2131493232;
+			
+			// aapt resource value: 0x7f0c0171
+			public const int video_view2 = 2131493233;
+			
+			// aapt resource value: 0x7f0c0172
+			public const int voice_button = 2131493234;
+			
+			// aapt resource value: 0x7f0c0173
+			public const int walkTitle = 2131493235;
+			
+			// aapt resource value: 0x7f0c0174
+			public const int walkurlbl = 2131493236;
+			
+			// aapt resource value: 0x7f0c0175
+			public const int waypoint_info = 2131493237;
+			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1573,6 +1980,15 @@ namespace CardioDroid {
 			// aapt resource value: 0x7f030048
 			public const int TempButtonLayout = 2130903112;
 			
+			// aapt resource value: 0x7f030049
+			public const int StepsListItem = 2130903113;
+			
+			// aapt resource value: 0x7f03004a
+			public const int okDialog = 2130903114;
+			
+			// aapt resource value: 0x7f03004b
+			public const int InfoXXX = 2130903115;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1591,6 +2007,12 @@ namespace CardioDroid {
 			
 			// aapt resource value: 0x7f050002
 			public const int video_barra = 2131034114;
+			
+			// aapt resource value: 0x7f050003
+			public const int cardoide1 = 2131034115;
+			
+			// aapt resource value: 0x7f050004
+			public const int cardoid_spell = 2131034116;
 			
 			static Raw() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1850,6 +2272,101 @@ namespace CardioDroid {
 			}
 			
 			private String() {
+			}
+		}
+		
+		public class Style {
+			
+			// aapt resource value: 0x7f080134
+			public const int AlarmAlert = 2131231028;
+			
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
+		
+		public class Styleable {
+			
+			public static int[] FontTextView = new int[] {
+					2130772222};
+			
+			// aapt resource value: 0
+			public const int FontTextView_customFont = 0;
+			
+			public static int[] ActionBar = new int[0];
+			
+			public static int[] ActionBarLayout = new int[0];
+			
+			public static int[] ActionMenuItemView = new int[0];
+			
+			public static int[] ActionMenuView = new int[0];
+			
+			public static int[] ActionMode = new int[0];
+			
+			public static int[] ActivityChooserView = new int[0];
+			
+			public static int[] AdsAttrs = new int[0];
+			
+			public static int[] AlertDialog = new int[0];
+			
+			public static int[] AppCompatTextView = new int[0];
+			
+			public static int[] CustomWalletTheme = new int[0];
+			
+			public static int[] DrawerArrowToggle = new int[0];
+			
+			public static int[] LinearLayoutCompat = new int[0];
+			
+			public static int[] LinearLayoutCompat_Layout = new int[0];
+			
+			public static int[] ListPopupWindow = new int[0];
+			
+			public static int[] LoadingImageView = new int[0];
+			
+			public static int[] MapAttrs = new int[0];
+			
+			public static int[] MediaRouteButton = new int[0];
+			
+			public static int[] MenuGroup = new int[0];
+			
+			public static int[] MenuItem = new int[0];
+			
+			public static int[] MenuView = new int[0];
+			
+			public static int[] PageIndicator = new int[0];
+			
+			public static int[] PopupWindow = new int[0];
+			
+			public static int[] PopupWindowBackgroundState = new int[0];
+			
+			public static int[] SearchView = new int[0];
+			
+			public static int[] Spinner = new int[0];
+			
+			public static int[] SwitchCompat = new int[0];
+			
+			public static int[] TextAppearance = new int[0];
+			
+			public static int[] Theme = new int[0];
+			
+			public static int[] Toolbar = new int[0];
+			
+			public static int[] View = new int[0];
+			
+			public static int[] ViewStubCompat = new int[0];
+			
+			public static int[] WalletFragmentOptions = new int[0];
+			
+			public static int[] WalletFragmentStyle = new int[0];
+			
+			static Styleable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Styleable() {
 			}
 		}
 	}

@@ -6,7 +6,6 @@ using Cardio.Core;
 using Android.Util;
 using Android.Content;
 using AD;
-using Android.Support.V4.View;
 using System;
 using Android.Content.Res;
 using Android.Gms.Maps;

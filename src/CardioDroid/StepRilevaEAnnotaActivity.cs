@@ -106,7 +106,7 @@ namespace CardioDroid
 			logger.Debug (TAG, "Descrizione: {0}", wpinfo.Info.Descrizione);
 
 			// Set our view from the layout resource
-			SetContentView (Resource.Layout.rilevaEAnnotaStep);
+			SetContentView (Resource.Layout.RilevaEAnnota);
 
 			// title
 			FindViewById<TextView> (Resource.Id.titleStep).Text = wpinfo.StepNumber == 0 ? "INIZIO DELLA FASE 1" : string.Format ("FINE DELLA FASE {0}", wpinfo.StepNumber);

@@ -23,7 +23,7 @@ namespace CardioDroid
 		protected override void OnCreate (Bundle bundle)
 		{
 			base.OnCreate (bundle);
-			SetContentView (Resource.Layout.Summary);
+			SetContentView (Resource.Layout.SummaryLayout);
 
 			var alfaRecordButton = FindViewById<Button>(Resource.Id.voice_button);
 

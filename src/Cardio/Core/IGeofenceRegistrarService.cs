@@ -1,5 +1,4 @@
 using Cardio.Core;
-using AD.Plugins.Geofence;
 
 namespace Cardio.Core
 {

@@ -1,0 +1,177 @@
+// The host's part of Android for CardioWalk: boots the app on the device stand-in (stubs/Android) and drives
+// it with one typed command a line, through Android API names, printing the screen after each.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Gms.Maps;
+using Android.Locations;
+using Android.Support.V4.App;
+using Android.Views;
+using Android.Widget;
+
+var app = typeof(CardioDroid.SplashScreen).Assembly;
+var device = ActivityThread.Boot(app, Path.Combine(Environment.CurrentDirectory, "device-data"));
+var context = Application.Context;
+var locations = (LocationManager)context.GetSystemService(Context.LocationService);
+int events = 0, intents = 0;
+Print();
+
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+	var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+	if (words.Length == 0)
+		continue;
+	if (words[0] == "quit")
+		break;
+	try
+	{
+		if (words[0] == "wait")
+			Thread.Sleep(TimeSpan.FromSeconds(double.Parse(words[1], CultureInfo.InvariantCulture)));
+		else
+			ActivityThread.Run(() => Execute(words, line));
+		Thread.Sleep(300);
+	}
+	catch (Exception e)
+	{
+		Console.WriteLine("! " + e.Message);
+	}
+	Print();
+}
+device.Shutdown();
+
+void Execute(string[] words, string text)
+{
+	switch (words[0])
+	{
+		case "screen":
+			break;
+		case "click":
+			var view = Visible(Root()).Where(v => v.Id == IdOf(words[1])).ElementAtOrDefault(words.Length > 2 ? int.Parse(words[2]) - 1 : 0);
+			if (view == null || !view.Enabled)
+				throw new InvalidOperationException("no enabled visible view " + words[1]);
+			view.PerformClick();
+			break;
+		case "type":
+			var field = (EditText)Visible(Root()).First(v => v.Id == IdOf(words[1]));
+			field.Text = words.Length > 2 ? text.Substring(text.IndexOf(words[1]) + words[1].Length + 1) : string.Empty;
+			break;
+		case "seek":
+			((SeekBar)Visible(Root()).First(v => v.Id == IdOf(words[1]))).Progress = int.Parse(words[2]);
+			break;
+		case "location":
+			locations.SetTestProviderLocation(LocationManager.GpsProvider, new Location(LocationManager.GpsProvider) {
+				Latitude = double.Parse(words[1], CultureInfo.InvariantCulture),
+				Longitude = double.Parse(words[2], CultureInfo.InvariantCulture)
+			});
+			break;
+		case "gps":
+			locations.SetTestProviderEnabled(LocationManager.GpsProvider, words[1] == "on");
+			break;
+		case "dialog":
+			var label = text.Substring(text.IndexOf(' ') + 1);
+			Visible(device.ShowingDialog.Window.DecorView).OfType<Button>().First(b => b.Text == label).PerformClick();
+			break;
+		case "back":
+			device.ResumedActivity.OnBackPressed();
+			break;
+		case "home":
+			device.MoveToBackground();
+			break;
+		case "open":
+			device.BringToForeground();
+			break;
+		case "notification":
+			((NotificationManager)context.GetSystemService(Context.NotificationService)).GetActiveNotifications().Last().Notification.ContentIntent.Send();
+			break;
+		case "start":
+			var intent = new Intent(context, app.GetType("CardioDroid." + words[1], true));
+			foreach (var extra in words.Skip(2).Select(w => w.Split('=', 2)))
+			{
+				if (int.TryParse(extra[1], out var number))
+					intent.PutExtra(extra[0], number);
+				else if (double.TryParse(extra[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var real))
+					intent.PutExtra(extra[0], real);
+				else
+					intent.PutExtra(extra[0], extra[1]);
+			}
+			context.StartActivity(intent);
+			break;
+		default:
+			throw new InvalidOperationException("unknown command " + words[0]);
+	}
+}
+
+View Root()
+{
+	return device.ShowingDialog != null ? device.ShowingDialog.Window.DecorView : device.ResumedActivity.Window.DecorView;
+}
+
+int IdOf(string name)
+{
+	return context.Resources.GetIdentifier(name, "id", context.PackageName);
+}
+
+IEnumerable<View> Visible(View view)
+{
+	if (view.Visibility != ViewStates.Visible)
+		yield break;
+	yield return view;
+	var group = view as ViewGroup;
+	for (var i = 0; group != null && i < group.ChildCount; i++)
+		foreach (var child in Visible(group.GetChildAt(i)))
+			yield return child;
+}
+
+void Print()
+{
+	ActivityThread.Run(() =>
+	{
+		var activity = device.ResumedActivity;
+		Console.WriteLine("== " + (activity == null ? "(no activity in front)" : activity.GetType().Name));
+		if (activity != null)
+			PrintViews(activity.Window.DecorView, activity);
+		if (device.ShowingDialog != null)
+		{
+			Console.WriteLine("-- dialog");
+			PrintViews(device.ShowingDialog.Window.DecorView, null);
+		}
+		var log = device.Events;
+		for (; events < log.Count; events++)
+			Console.WriteLine("* " + log[events]);
+		var sent = device.SentIntents;
+		for (; intents < sent.Count; intents++)
+			Console.WriteLine("* intent: " + sent[intents].Action + " " + sent[intents].Data + " " + string.Join(", ",
+				sent[intents].Extras == null ? new string[0] : sent[intents].Extras.KeySet().Select(k => k + "=" + sent[intents].Extras.Get(k))));
+	});
+}
+
+void PrintViews(View root, Activity activity)
+{
+	foreach (var view in Visible(root).Where(v => v.Id > 0))
+	{
+		var text = view is TextView ? " \"" + ((TextView)view).Text + "\"" : string.Empty;
+		Console.WriteLine("  " + context.Resources.GetResourceEntryName(view.Id) + " " + view.GetType().Name + text + (view.Enabled ? "" : " (disabled)"));
+		var map = (activity as FragmentActivity)?.SupportFragmentManager.FindFragmentById(view.Id) as SupportMapFragment;
+		if (map != null)
+			PrintMap(map.Map);
+	}
+}
+
+void PrintMap(GoogleMap map)
+{
+	foreach (var marker in map.Markers)
+		Console.WriteLine("    marker " + (marker.Icon != null && marker.Icon.Bitmap != null && marker.Icon.Bitmap.DrawnTexts.Count > 0 ? marker.Icon.Bitmap.DrawnTexts.Last() : marker.Title)
+			+ " at " + marker.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + marker.Position.Longitude.ToString(CultureInfo.InvariantCulture));
+	foreach (var circle in map.Circles)
+		Console.WriteLine("    circle r=" + circle.Radius + " at " + circle.Center.Latitude.ToString(CultureInfo.InvariantCulture) + "," + circle.Center.Longitude.ToString(CultureInfo.InvariantCulture));
+	foreach (var polyline in map.Polylines)
+		Console.WriteLine("    polyline of " + polyline.Points.Count + " points");
+	if (map.LastCameraUpdate != null)
+		Console.WriteLine("    camera " + map.LastCameraUpdate);
+}
