@@ -28,26 +28,6 @@ namespace Android.Graphics
 			get { return new Color(unchecked((int)0xFFFF00FF)); }
 		}
 
-		public byte A
-		{
-			get { return (byte)(argb >> 24); }
-		}
-
-		public byte R
-		{
-			get { return (byte)(argb >> 16); }
-		}
-
-		public byte G
-		{
-			get { return (byte)(argb >> 8); }
-		}
-
-		public byte B
-		{
-			get { return (byte)argb; }
-		}
-
 		public static Color Argb(int alpha, int red, int green, int blue)
 		{
 			return new Color((alpha & 0xFF) << 24 | (red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF));
@@ -70,11 +50,6 @@ namespace Android.Graphics
 			}
 			var value = uint.Parse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 			return new Color(unchecked((int)(hex.Length == 6 ? value | 0xFF000000 : value)));
-		}
-
-		public int ToArgb()
-		{
-			return argb;
 		}
 
 		public static implicit operator int(Color color)

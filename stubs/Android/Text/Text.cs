@@ -14,7 +14,7 @@ namespace Android.Text
 	/// <summary>
 	/// Text without markup; ToString gives the text.
 	/// </summary>
-	public class SpannedString : Java.Lang.Object, ISpanned
+	class SpannedString : Java.Lang.Object, ISpanned
 	{
 		readonly string text;
 

@@ -19,11 +19,6 @@ namespace Android.Views
 			this.context = context;
 		}
 
-		public Context Context
-		{
-			get { return context; }
-		}
-
 		public static LayoutInflater From(Context context)
 		{
 			return new LayoutInflater(context);

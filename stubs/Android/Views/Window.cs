@@ -20,11 +20,6 @@ namespace Android.Views
 
 		internal IBinder Token { get; } = new Binder();
 
-		public Context Context
-		{
-			get { return context; }
-		}
-
 		/// <summary>
 		/// The root of the window: a ViewGroup whose only child is the content.
 		/// </summary>

@@ -33,8 +33,6 @@ namespace Android.Widget
 	{
 		public abstract int Count { get; }
 
-		public abstract Java.Lang.Object GetItem(int position);
-
 		public abstract long GetItemId(int position);
 
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
@@ -43,11 +41,6 @@ namespace Android.Widget
 	public abstract class BaseAdapter<T> : BaseAdapter
 	{
 		public abstract T this[int position] { get; }
-
-		public override Java.Lang.Object GetItem(int position)
-		{
-			return this[position] as Java.Lang.Object;
-		}
 	}
 
 	public abstract class BaseExpandableListAdapter : Java.Lang.Object, IExpandableListAdapter
