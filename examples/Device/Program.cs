@@ -9,6 +9,7 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Locations;
 using Android.Support.V4.App;
 using Android.Views;
@@ -34,7 +35,7 @@ while ((line = Console.ReadLine()) != null)
 		if (words[0] == "wait")
 			Thread.Sleep(TimeSpan.FromSeconds(double.Parse(words[1], CultureInfo.InvariantCulture)));
 		else
-			ActivityThread.Run(() => Execute(words, line));
+			Execute(words, line);
 		Thread.Sleep(300);
 	}
 	catch (Exception e)
@@ -52,17 +53,18 @@ void Execute(string[] words, string text)
 		case "screen":
 			break;
 		case "click":
-			var view = Visible(Root()).Where(v => v.Id == IdOf(words[1])).ElementAtOrDefault(words.Length > 2 ? int.Parse(words[2]) - 1 : 0);
-			if (view == null || !view.Enabled)
-				throw new InvalidOperationException("no enabled visible view " + words[1]);
-			view.PerformClick();
+			var view = Find(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+			if (!view.Enabled)
+				throw new InvalidOperationException(words[1] + " is disabled");
+			ActivityThread.Run(() => view.PerformClick());
 			break;
 		case "type":
-			var field = (EditText)Visible(Root()).First(v => v.Id == IdOf(words[1]));
-			field.Text = words.Length > 2 ? text.Substring(text.IndexOf(words[1]) + words[1].Length + 1) : string.Empty;
+			var field = (EditText)Find(words[1], 1);
+			ActivityThread.Run(() => field.Text = words.Length > 2 ? text.Substring(text.IndexOf(words[1]) + words[1].Length + 1) : string.Empty);
 			break;
 		case "seek":
-			((SeekBar)Visible(Root()).First(v => v.Id == IdOf(words[1]))).Progress = int.Parse(words[2]);
+			var bar = (SeekBar)Find(words[1], 1);
+			ActivityThread.Run(() => bar.Progress = int.Parse(words[2]));
 			break;
 		case "location":
 			locations.SetTestProviderLocation(LocationManager.GpsProvider, new Location(LocationManager.GpsProvider) {
@@ -75,10 +77,11 @@ void Execute(string[] words, string text)
 			break;
 		case "dialog":
 			var label = text.Substring(text.IndexOf(' ') + 1);
-			Visible(device.ShowingDialog.Window.DecorView).OfType<Button>().First(b => b.Text == label).PerformClick();
+			var button = ActivityThread.Run(() => Visible(device.ShowingDialog.Window.DecorView).OfType<Button>().First(b => b.Text == label));
+			ActivityThread.Run(() => button.PerformClick());
 			break;
 		case "back":
-			device.ResumedActivity.OnBackPressed();
+			ActivityThread.Run(() => device.ResumedActivity.OnBackPressed());
 			break;
 		case "home":
 			device.MoveToBackground();
@@ -100,16 +103,21 @@ void Execute(string[] words, string text)
 				else
 					intent.PutExtra(extra[0], extra[1]);
 			}
-			context.StartActivity(intent);
+			ActivityThread.Run(() => context.StartActivity(intent));
 			break;
 		default:
 			throw new InvalidOperationException("unknown command " + words[0]);
 	}
 }
 
-View Root()
+// The n-th visible view with that id, in the open dialog first, then in the activity.
+View Find(string id, int n)
 {
-	return device.ShowingDialog != null ? device.ShowingDialog.Window.DecorView : device.ResumedActivity.Window.DecorView;
+	var views = ActivityThread.Run(() => new[] { device.ShowingDialog?.Window.DecorView, device.ResumedActivity.Window.DecorView }
+		.Where(root => root != null).SelectMany(Visible).Where(v => v.Id == IdOf(id)).ToList());
+	if (views.Count < n)
+		throw new InvalidOperationException("no visible view " + id);
+	return views[n - 1];
 }
 
 int IdOf(string name)
@@ -139,7 +147,8 @@ void Print()
 		if (device.ShowingDialog != null)
 		{
 			Console.WriteLine("-- dialog");
-			PrintViews(device.ShowingDialog.Window.DecorView, null);
+			foreach (var view in Visible(device.ShowingDialog.Window.DecorView).OfType<TextView>())
+				Console.WriteLine("  " + view.GetType().Name + " \"" + view.Text + "\"");
 		}
 		var log = device.Events;
 		for (; events < log.Count; events++)
@@ -167,11 +176,17 @@ void PrintMap(GoogleMap map)
 {
 	foreach (var marker in map.Markers)
 		Console.WriteLine("    marker " + (marker.Icon != null && marker.Icon.Bitmap != null && marker.Icon.Bitmap.DrawnTexts.Count > 0 ? marker.Icon.Bitmap.DrawnTexts.Last() : marker.Title)
-			+ " at " + marker.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + marker.Position.Longitude.ToString(CultureInfo.InvariantCulture));
+			+ " at " + At(marker.Position));
 	foreach (var circle in map.Circles)
-		Console.WriteLine("    circle r=" + circle.Radius + " at " + circle.Center.Latitude.ToString(CultureInfo.InvariantCulture) + "," + circle.Center.Longitude.ToString(CultureInfo.InvariantCulture));
+		Console.WriteLine("    circle r=" + circle.Radius + " at " + At(circle.Center));
 	foreach (var polyline in map.Polylines)
 		Console.WriteLine("    polyline of " + polyline.Points.Count + " points");
-	if (map.LastCameraUpdate != null)
-		Console.WriteLine("    camera " + map.LastCameraUpdate);
+	var camera = map.LastCameraUpdate;
+	if (camera != null)
+		Console.WriteLine("    camera " + (camera.Bounds != null ? "on " + At(camera.Bounds.Southwest) + " - " + At(camera.Bounds.Northeast) : "at " + At(camera.Position.Target) + " zoom " + camera.Position.Zoom));
+}
+
+string At(LatLng point)
+{
+	return point.Latitude.ToString(CultureInfo.InvariantCulture) + "," + point.Longitude.ToString(CultureInfo.InvariantCulture);
 }

@@ -164,7 +164,11 @@ namespace Android.Widget
 			for (var group = 0; adapter != null && group < adapter.GroupCount; group++)
 			{
 				var isExpanded = expanded.Contains(group);
-				AddView(adapter.GetGroupView(group, isExpanded, null, this));
+				var position = group;
+				var header = adapter.GetGroupView(group, isExpanded, null, this);
+				// A tap on a group's row expands or collapses it, as on Android.
+				header.Click += (sender, e) => { if (!CollapseGroup(position)) ExpandGroup(position); };
+				AddView(header);
 				var count = isExpanded ? adapter.GetChildrenCount(group) : 0;
 				for (var child = 0; child < count; child++)
 				{
