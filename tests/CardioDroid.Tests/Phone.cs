@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using AD;
 using Android.App;
@@ -48,7 +49,11 @@ namespace CardioDroid.Tests
 			ioc.RegisterAsSingleton(typeof(IGeofenceRegistrarService), typeof(GeofenceRegistrarService));
 			Resolver.Resolve<IGpsDataService>().SelectPathByName(Constants.DEFAULT_PATH_NAME);
 			Resolver.Resolve<IActivePathService>().PathSelected = false;
-			Resolver.Resolve<IPOIDataService>().FlushData();
+			var poi = Resolver.Resolve<IPOIDataService>();
+			if (poi.DataLoaded)
+				poi.FlushData();
+			// A new process starts with the start distance unmeasured.
+			typeof(ImReadyActivity).GetField("_startDistance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Constants.MIN_START_DISTANCE + 1);
 		}
 
 		public static T Service<T>() where T : class
