@@ -13,27 +13,10 @@ namespace CardioDroid.Tests
 	{
 		const string Maps = "http://maps.google.com/maps?daddr=45.9724,8.8801";
 
-		/// <summary>
-		/// A fresh process measures the start distance again: ImReadyActivity keeps it in a static.
-		/// </summary>
 		static void Choose(Phone phone)
 		{
 			phone.Screen<ImReadyActivity>();
 			phone.Click("btnReady");
-		}
-
-		static void StartWalk(Phone phone)
-		{
-			Choose(phone);
-			phone.Location(45.9724, 8.8801);
-			phone.Click("btn_start_path");
-			phone.Screen<StepRilevaEAnnotaActivity>();
-			phone.Type("editText1", "80");
-			phone.Click("btnContinue");
-			phone.Screen<StepInfoActivity>();
-			phone.Click("buttonstartstep");
-			phone.Screen<ImReadyActivity>();
-			Assert.True(Phone.Service<IActivePathService>().IsRunning);
 		}
 
 		static void Resume(Phone phone)
@@ -147,7 +130,7 @@ namespace CardioDroid.Tests
 		{
 			using (var phone = new Phone())
 			{
-				StartWalk(phone);
+				phone.StartWalk(80);
 				var walk = Phone.Service<IActivePathService>();
 				Assert.Equal("PAUSA", phone.Text("btn_start"));
 				Phone.WaitFor(() => phone.Text("txt_actual_time") != "00 : 00 : 00");
@@ -187,7 +170,7 @@ namespace CardioDroid.Tests
 		{
 			using (var first = new Phone())
 			{
-				StartWalk(first);
+				first.StartWalk(80);
 				Assert.True(first.Stored("session_state.dat"));
 				// The monitor saves the state on its next turn after the walker reaches step 1.
 				first.Location(45.972082, 8.882647);

@@ -115,6 +115,29 @@ namespace CardioDroid.Tests
 			return ActivityThread.Run(() => View<TextView>(id).Text);
 		}
 
+		public string[] Texts(string id)
+		{
+			return ActivityThread.Run(() => Views(id).Select(v => ((TextView)v).Text).ToArray());
+		}
+
+		/// <summary>
+		/// Chooses the default path, stands on its start, takes the pulse and starts the first phase.
+		/// </summary>
+		public void StartWalk(int pulse)
+		{
+			Screen<ImReadyActivity>();
+			Click("btnReady");
+			Location(45.9724, 8.8801);
+			Click("btn_start_path");
+			Screen<StepRilevaEAnnotaActivity>();
+			Type("editText1", pulse.ToString());
+			Click("btnContinue");
+			Screen<StepInfoActivity>();
+			Click("buttonstartstep");
+			Screen<ImReadyActivity>();
+			Assert.True(Service<IActivePathService>().IsRunning);
+		}
+
 		/// <summary>
 		/// A finger reaches only a visible, enabled view.
 		/// </summary>

@@ -77,11 +77,6 @@ namespace CardioDroid.Tests
 			return phone;
 		}
 
-		static string[] Texts(Phone phone, string id)
-		{
-			return phone.Views(id).Select(v => ActivityThread.Run(() => ((TextView)v).Text)).ToArray();
-		}
-
 		static void OpenPoiTab(Phone phone)
 		{
 			phone.Click("info_desc");
@@ -137,8 +132,8 @@ namespace CardioDroid.Tests
 
 					phone.Click("tabPoi");
 					Phone.WaitFor(() => phone.Views("poi_name").Count() == 7);
-					Assert.Equal(new[] { "Monumenti", "Ristoranti", "Natura" }, Texts(phone, "category_label"));
-					Assert.Equal(new[] { "Chiesa di San Cristoforo", "Museo della pesca", "Torre di Torrazza", "Ristorante Al Pescatore", "Grotto del Monte", "Pizzeria La Piazzetta", "Spiaggia del Lido" }, Texts(phone, "poi_name"));
+					Assert.Equal(new[] { "Monumenti", "Ristoranti", "Natura" }, phone.Texts("category_label"));
+					Assert.Equal(new[] { "Chiesa di San Cristoforo", "Museo della pesca", "Torre di Torrazza", "Ristorante Al Pescatore", "Grotto del Monte", "Pizzeria La Piazzetta", "Spiaggia del Lido" }, phone.Texts("poi_name"));
 					Assert.True(phone.Stored("POI.dat"));
 
 					Assert.Equal(new[] { Constants.CARDIO_MAIL }, MailTo(Sent(phone, "sendMail")));
@@ -217,8 +212,8 @@ namespace CardioDroid.Tests
 				{
 					OpenPoiTab(phone);
 					Phone.WaitFor(() => phone.Shows("poi_name"));
-					Assert.Equal(new[] { "Natura" }, Texts(phone, "category_label"));
-					Assert.Equal(new[] { "Spiaggia del Lido" }, Texts(phone, "poi_name"));
+					Assert.Equal(new[] { "Natura" }, phone.Texts("category_label"));
+					Assert.Equal(new[] { "Spiaggia del Lido" }, phone.Texts("poi_name"));
 				}
 
 				// Neither: the failure is reported and the tab stays empty.

@@ -19,11 +19,6 @@ namespace CardioDroid.Tests
 	{
 		const string Info1 = "Stai passando accanto al vecchio porto dei pescatori di Caslano, da cui partivano le barche per la pesca sul Ceresio.";
 
-		static string[] Texts(Phone phone, string id)
-		{
-			return ActivityThread.Run(() => phone.Views(id).Select(v => ((TextView)v).Text).ToArray());
-		}
-
 		static string Extra(Phone phone)
 		{
 			return phone.Screen<StepRilevaEAnnotaActivity>().Intent.GetStringExtra("WPTName");
@@ -54,25 +49,12 @@ namespace CardioDroid.Tests
 		}
 
 		/// <summary>
-		/// From the main screen's start through the first phase, pulse 70 at the start.
-		/// </summary>
-		static void StartWalk(Phone phone)
-		{
-			phone.Screen<ImReadyActivity>();
-			phone.Click("btnReady");
-			phone.Location(45.9724, 8.8801);
-			phone.Click("btn_start_path");
-			Pulse(phone, 70);
-			StartPhase(phone);
-		}
-
-		/// <summary>
 		/// The whole walk, ten minutes a phase; the monitor's intent for each step is sent at once.
 		/// Pulses 70, 100, 120, 90, 80; efforts 3, 5, 6, 2.
 		/// </summary>
 		static void Walk(Phone phone)
 		{
-			StartWalk(phone);
+			phone.StartWalk(70);
 			var names = new[] { "CAS_STEP1", "CAS_STEP2", "CAS_STEP3", "CAS_END" };
 			var bpm = new[] { 100, 120, 90, 80 };
 			var borg = new[] { 3, 5, 6, 2 };
@@ -158,7 +140,7 @@ namespace CardioDroid.Tests
 		{
 			using (var phone = new Phone())
 			{
-				StartWalk(phone);
+				phone.StartWalk(70);
 				phone.Location(45.972082, 8.882647);
 				Assert.Equal("CAS_STEP1", Extra(phone));
 				Assert.Contains("vibrate: 500 ms", phone.Device.Events);
@@ -214,8 +196,8 @@ namespace CardioDroid.Tests
 				phone.Screen<SummaryActivity>();
 				Assert.Equal("105", phone.Text("cardio_value"));
 				Assert.Equal("20'", phone.Text("duration_value"));
-				Assert.Equal(new[] { "Partenza", "Fase 1: riscaldamento", "Fase 2: camminata veloce", "Fase 3: salita", "Fase 4: defaticamento" }, Texts(phone, "fasenamelbl"));
-				Assert.Equal(new[] { "70", "100", "120", "90", "80" }, Texts(phone, "walkurlbl"));
+				Assert.Equal(new[] { "Partenza", "Fase 1: riscaldamento", "Fase 2: camminata veloce", "Fase 3: salita", "Fase 4: defaticamento" }, phone.Texts("fasenamelbl"));
+				Assert.Equal(new[] { "70", "100", "120", "90", "80" }, phone.Texts("walkurlbl"));
 
 				phone.Click("voice_button");
 				phone.Screen<RecordActivity>();
@@ -247,9 +229,9 @@ namespace CardioDroid.Tests
 				phone.Click("btnBack2gps");
 				phone.Screen<RecordActivity>();
 				Assert.False(phone.Shows("emptyRecords"));
-				Assert.Equal(new[] { "oggi", "ieri", "lun 4 marzo" }, Texts(phone, "txtvRecordDate"));
+				Assert.Equal(new[] { "oggi", "ieri", "lun 4 marzo" }, phone.Texts("txtvRecordDate"));
 				phone.Click("linearLayoutRecordGroupContainer");
-				Assert.Equal(new[] { "Partenza", "Fase 1: riscaldamento" }, Texts(phone, "txtvRecordIntensity"));
+				Assert.Equal(new[] { "Partenza", "Fase 1: riscaldamento" }, phone.Texts("txtvRecordIntensity"));
 			}
 		}
 
