@@ -45,6 +45,9 @@ namespace CardioDroid
 			// base
 			base.Setup (ioc);
 
+			// each ActivePathMonitor resolves its own monitor service, fresh for its walk
+			ioc.Register<IActivePathMonitorService, ActivePathMonitorService>();
+
 			// use caslano gps path for testing
 			Resolver.Resolve<IGpsDataService>().SelectPathByName("Caslano");
 		}

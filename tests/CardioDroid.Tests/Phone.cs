@@ -44,7 +44,6 @@ namespace CardioDroid.Tests
 			var ioc = Resolver.Resolve<IDependencyContainer>();
 			ioc.RegisterAsSingleton(typeof(IGpsDataService), typeof(GpsDataService));
 			ioc.RegisterAsSingleton(typeof(IActivePathService), typeof(ActivePathService));
-			ioc.RegisterAsSingleton(typeof(IActivePathMonitorService), typeof(ActivePathMonitorService));
 			ioc.RegisterAsSingleton(typeof(IGeofenceHandlerService), typeof(GeofenceHandlerService));
 			ioc.RegisterAsSingleton(typeof(IGeofenceRegistrarService), typeof(GeofenceRegistrarService));
 			Resolver.Resolve<IGpsDataService>().SelectPathByName(Constants.DEFAULT_PATH_NAME);

@@ -186,7 +186,8 @@ namespace CardioDroid.Tests
 						Func<object> get = () => resolve.MakeGenericMethod(contract).Invoke(null, null);
 						var first = get();
 						Assert.IsType(type, first);
-						Assert.Equal(kind == "Service", ReferenceEquals(first, get()));
+						// Each walk's monitor resolves a monitor service of its own.
+						Assert.Equal(kind == "Service" && contract != typeof(IActivePathMonitorService), ReferenceEquals(first, get()));
 						checkedTypes++;
 					}
 				}

@@ -166,6 +166,21 @@ namespace CardioDroid.Tests
 				phone.Location(45.5, 8.88);
 				phone.Screen<ExitPathActivity>();
 				Phone.WaitFor(() => !Phone.Service<IActivePathService>().IsRunning);
+
+				// A second walk in the same run is monitored afresh: one pulse screen at step 1.
+				phone.Click("continue_path_button");
+				// closes the first walk's step 2 pulse screen
+				phone.Back();
+				phone.Location(45.9724, 8.8801);
+				phone.Click("btn_start_path");
+				Pulse(phone, 80);
+				StartPhase(phone);
+				var vibrations = phone.Device.Events.Count(e => e == "vibrate: 500 ms");
+				phone.Location(45.972082, 8.882647);
+				Assert.Equal("CAS_STEP1", Extra(phone));
+				Thread.Sleep(500);
+				Assert.Single(phone.Device.BackStack.OfType<StepRilevaEAnnotaActivity>());
+				Assert.Equal(vibrations + 1, phone.Device.Events.Count(e => e == "vibrate: 500 ms"));
 			}
 		}
 

@@ -45,6 +45,8 @@ namespace Cardio.Core
 			_pathService = Resolver.Resolve<IActivePathService> ();
 			_gpsService = Resolver.Resolve<IGpsDataService> ();
 			_onPath = true;
+			// the nearest waypoint search starts again from the beginning of the path
+			_gpsService.LastWpNo = 0;
 		}
 
 		public bool IsAppOnForeground {
