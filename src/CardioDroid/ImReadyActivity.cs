@@ -493,7 +493,7 @@ namespace CardioDroid
             updateElapsedTime();
             // A session counts as in progress if any time has elapsed even when paused. Such a
             // paused session shows START so it can be resumed.
-            if (_activePathService.ElapsedTime.Seconds > 0 || _activePathService.IsRunning)
+            if (_activePathService.ElapsedTime.TotalSeconds > 0 || _activePathService.IsRunning)
             {
                 ViewConfiguration = MOVING;
                 if (!_activePathService.IsRunning)
@@ -825,7 +825,7 @@ namespace CardioDroid
             // Providers are reread each resume so a GPS turned on in settings is picked up.
             InitializeLocationManager();
 
-            if (_activePathService.ElapsedTime.Seconds > 0 || _activePathService.IsRunning)
+            if (_activePathService.ElapsedTime.TotalSeconds > 0 || _activePathService.IsRunning)
             {
                 ViewConfiguration = MOVING;
                 if (!_activePathService.IsRunning)

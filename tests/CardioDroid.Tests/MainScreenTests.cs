@@ -172,18 +172,25 @@ namespace CardioDroid.Tests
 			{
 				first.StartWalk(80);
 				Assert.True(first.Stored("session_state.dat"));
-				// The monitor saves the state on its next turn after the walker reaches step 1.
+				// The monitor saves the state on its next turn after the walker reaches step 1,
+				// here paused at two whole minutes.
 				first.Location(45.972082, 8.882647);
 				var state = Path.Combine(first.FilesDir, "session_state.dat");
 				Phone.WaitFor(() => File.ReadAllText(state).Contains("\"CurrentStep\":2"));
-				// The app is launched again while the walk runs, as after its process was killed.
+				var walk = Phone.Service<IActivePathService>();
+				walk.Pause();
+				var paused = walk.GetPathState();
+				paused.SavedTime = TimeSpan.FromMinutes(2);
+				walk.UpdatePathState(paused);
+				Phone.WaitFor(() => File.ReadAllText(state).Contains("\"SavedTime\":\"00:02:00\""));
+				// The app is launched again with the walk paused, as after its process was killed.
 				using (var second = new Phone(first.FilesDir))
 				{
 					second.Screen<ImReadyActivity>();
-					Assert.True(Phone.Service<IActivePathService>().IsRunning);
+					Assert.False(Phone.Service<IActivePathService>().IsRunning);
 					Assert.Equal("Tappa 1: inizia la camminata veloce", second.Text("txt_path_desc"));
 					Assert.Equal("2", second.Text("txt_step_description_number"));
-					Assert.Equal("PAUSA", second.Text("btn_start"));
+					Assert.Equal("START", second.Text("btn_start"));
 					Assert.True(second.Shows("btn_stop"));
 				}
 			}
