@@ -77,11 +77,15 @@ void Execute(string[] words, string text)
 			break;
 		case "dialog":
 			var label = text.Substring(text.IndexOf(' ') + 1);
-			var button = ActivityThread.Run(() => Visible(device.ShowingDialog.Window.DecorView).OfType<Button>().First(b => b.Text == label));
+			var dialog = device.ShowingDialog ?? throw new InvalidOperationException("no dialog open");
+			var button = ActivityThread.Run(() => Visible(dialog.Window.DecorView).OfType<Button>().FirstOrDefault(b => b.Text == label))
+				?? throw new InvalidOperationException("no dialog button " + label);
 			ActivityThread.Run(() => button.PerformClick());
 			break;
 		case "back":
-			ActivityThread.Run(() => device.ResumedActivity.OnBackPressed());
+			// The open dialog takes the back key first.
+			var open = device.ShowingDialog;
+			ActivityThread.Run(() => { if (open != null) open.Dismiss(); else device.ResumedActivity.OnBackPressed(); });
 			break;
 		case "home":
 			device.MoveToBackground();
@@ -141,7 +145,7 @@ void Print()
 	ActivityThread.Run(() =>
 	{
 		var activity = device.ResumedActivity;
-		Console.WriteLine("== " + (activity == null ? "(no activity in front)" : activity.GetType().Name));
+		Console.WriteLine("== " + (activity == null ? "(no activity in front)" : activity.GetType().Name + (activity.Title == null ? "" : " \"" + activity.Title + "\"")));
 		if (activity != null)
 			PrintViews(activity.Window.DecorView, activity);
 		if (device.ShowingDialog != null)
