@@ -101,6 +101,32 @@ namespace CardioDroid.Tests
 		}
 
 		/// <summary>
+		/// The proxy setting for a server whose pages after the first can't be reached.
+		/// </summary>
+		class FirstPageOnly : IWebProxy
+		{
+			readonly Uri live, dead;
+
+			public FirstPageOnly(int live, int dead)
+			{
+				this.live = new Uri("http://127.0.0.1:" + live);
+				this.dead = new Uri("http://127.0.0.1:" + dead);
+			}
+
+			public ICredentials Credentials { get; set; }
+
+			public Uri GetProxy(Uri destination)
+			{
+				return destination.Query.Contains("page=") ? dead : live;
+			}
+
+			public bool IsBypassed(Uri host)
+			{
+				return false;
+			}
+		}
+
+		/// <summary>
 		/// Runs the test, then puts the proxy setting back as it was.
 		/// </summary>
 		static void KeepingProxy(Action test)
@@ -224,6 +250,15 @@ namespace CardioDroid.Tests
 					Phone.WaitFor(() => Insights.Reports.Skip(reports).OfType<HttpRequestException>().Any());
 					Assert.False(phone.Shows("category_label"));
 					Assert.False(phone.Stored("POI.dat"));
+				}
+
+				// The second page fails: the list holds the first page once.
+				using (var phone = Boot(server.Value))
+				{
+					HttpClient.DefaultProxy = new FirstPageOnly(server.Value, dead);
+					OpenPoiTab(phone);
+					Phone.WaitFor(() => phone.Shows("poi_name"));
+					Assert.Equal(new[] { "Chiesa di San Cristoforo", "Museo della pesca", "Torre di Torrazza" }, phone.Texts("poi_name"));
 				}
 			}
 			finally

@@ -9,6 +9,7 @@ using Android.App;
 using Cardio.Core;
 using CardioDroid;
 using Geo;
+using Geo.Gps;
 using Geo.Measure;
 using TinyIoC;
 using Xunit;
@@ -108,6 +109,20 @@ namespace CardioDroid.Tests
 				int from = nearest(At("CAS_STEP1")), to = nearest(At("CAS_STEP2"));
 				Assert.Equal(legs.Skip(from).Take(to - from).Sum() * 1000, step1.Info.DistanzaDaPercorrere, 2);
 
+				// Along a track of two segments, a step's distance ends at the next step's fix.
+				var two = new GpsData();
+				two.Tracks.Add(new Track());
+				for (var lon = 0; lon < 4; lon += 2)
+				{
+					var segment = new TrackSegment();
+					segment.Fixes.Add(new Fix(0, lon, DateTime.Now));
+					segment.Fixes.Add(new Fix(0, lon + 1, DateTime.Now));
+					two.Tracks[0].Segments.Add(segment);
+				}
+				typeof(GpsDataService).GetProperty("Data").SetValue(gps, two);
+				var first = two.Tracks[0].Segments[0].Fixes;
+				Assert.Equal(40000.0 / 360, gps.GetDistanceFromTo(first[0], first[1]).Value.ConvertTo(DistanceUnit.KM).Value, 6);
+
 				// Length sums fix-to-fix distances, duration is truncated to minutes, climb is max - min.
 				foreach (var name in new[] { "Caslano", "Lugano" })
 				{
@@ -148,6 +163,9 @@ namespace CardioDroid.Tests
 				Assert.Equal(2, Phone.Service<IGeofenceHandlerService>().CurrentStepNo);
 				monitor.IsAppOnForeground = false;
 				monitor.LastTrackedLocation = At("CAS_INFO1");
+				// Step 2 is the nearest, out of its radius: info point 1 is left, then entered again.
+				monitor.LastTrackedLocation = new Coordinate(45.9713, 8.8855);
+				monitor.LastTrackedLocation = At("CAS_INFO1");
 				// 50 m on toward step 2, info point 1 is still the nearest.
 				monitor.LastTrackedLocation = new Coordinate(45.971822, 8.883772);
 				walk.AnnotateStep(new StepAnnotation { StepNo = 1 });
@@ -158,7 +176,7 @@ namespace CardioDroid.Tests
 				monitor.LastTrackedLocation = new Coordinate(45.4642, 9.19);
 				Assert.False(walk.IsRunning);
 				monitor.LastTrackedLocation = At("CAS_INFO2");
-				Assert.Equal(new[] { "step foreground", "info background", "info exit", "step background", "off route foreground" }, raised);
+				Assert.Equal(new[] { "step foreground", "info background", "info exit", "info background", "info exit", "step background", "off route foreground" }, raised);
 			}
 		}
 

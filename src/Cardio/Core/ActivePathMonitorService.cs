@@ -216,7 +216,9 @@ namespace Cardio.Core
 								OnInfoEnterForeground (this, new EventArgs ());
 							}
 							_gpsService.LastWpNo = nearestWpt.WpNo;
-						} else if (isValidType && !notCheckdYet && !inTolleranceRange) {
+						} else if (lastCheckedWpInfo != null && (notCheckdYet || !inTolleranceRange)) {
+							// The walker left the info point: it is out of range, or another waypoint
+							// is now the nearest.
 							_logger.Debug ("DBG1", "Exit Info");
 
 							lastCheckedWpInfo = null;

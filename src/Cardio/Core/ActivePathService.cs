@@ -127,7 +127,8 @@ namespace Cardio.Core
 			var stepsCursor = 0;
 			var annotationCursor = 0;
 			if (this._stepAnnotations.Count == this.ActivePath.ExtraInfo.Count()) {
-				session.Steps = this._stepAnnotations;
+				// A copy: a new walk's step 0 clears the live list.
+				session.Steps.AddRange(this._stepAnnotations);
 			}
 			else {
 				for (; stepsCursor < this.ActivePath.ExtraInfo.Count(); stepsCursor++) {
@@ -235,7 +236,7 @@ namespace Cardio.Core
 							dist += this._GetDistance(last, f);
 						}
 						if (f.Equals(to))
-							break;
+							return dist;
 						last = f;
 					}
 				}

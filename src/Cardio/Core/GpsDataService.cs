@@ -33,7 +33,8 @@ namespace Cardio.Core
 
 			// The whole asset is read into one string before deserializing; a missing asset or bad
 			// JSON throws here, so the service cannot be built.
-			this.AvailablePaths = _serializer.DeserializeObject<List<PathInfo>> ( new StreamReader ( streamData ).ReadToEnd () );
+			using ( var reader = new StreamReader ( streamData ) )
+				this.AvailablePaths = _serializer.DeserializeObject<List<PathInfo>> ( reader.ReadToEnd () );
 		}
 
 		/// <summary>
@@ -289,7 +290,7 @@ namespace Cardio.Core
 							dist += fix.CalculateDistance ( first );
 
 						if ( fix.Equals ( to ) )
-							break;
+							return dist;
 						
 						first = fix;
 					}
@@ -388,7 +389,7 @@ namespace Cardio.Core
 
 			try
 			{
-                var stream = fileStore.OpenReadFromAssets(gpxFileName);
+                using var stream = fileStore.OpenReadFromAssets(gpxFileName);
 
                 _logger.Debug(TAG, "Opened {0}", gpxFileName);
                 

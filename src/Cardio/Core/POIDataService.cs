@@ -177,9 +177,12 @@ namespace Cardio.Core
             Action<Exception, Func<string, RestResponse>, string> errorAction =
                 (error, getDataFromFile, fileName) =>
                 {
-                    // On failure the cached file is tried. If that gives nothing too, only the
-                    // error is logged and the callback is never called.
-                    PutCleanData(getDataFromFile(fileName));
+                    // On failure the cached file is tried, unless earlier pages are already in
+                    // Data: the cache then holds the last of them, and the callback gets those pages.
+                    // If the cache gives nothing too, only the error is logged and the callback is
+                    // never called.
+                    if (!DataLoaded)
+                        PutCleanData(getDataFromFile(fileName));
                     if (!DataLoaded)
                     {
                         _logger.Exception(TAG, error, "NO DATA AVAILABLE!!!");

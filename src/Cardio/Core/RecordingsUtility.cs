@@ -46,7 +46,8 @@ namespace Cardio.Core
             }
             else
             {
-                Sessions = _serializer.DeserializeObject<List<Session>>(new StreamReader(_fileStore.OpenRead(_FNAME)).ReadToEnd());
+                using (var reader = new StreamReader(_fileStore.OpenRead(_FNAME)))
+                    Sessions = _serializer.DeserializeObject<List<Session>>(reader.ReadToEnd());
             }
 		}
 
