@@ -57,11 +57,11 @@ namespace CardioDroid
 
 			_pathService = Resolver.Resolve<IActivePathService>();
 			_gpsService = Resolver.Resolve<IGpsDataService>();
-			// The listener gets the field's value before assignment, so on the first line it holds
-			// null; the second line passes the first engine instead, and that engine is the one
-			// whose listener sets the language.
-			_textToSpeech = new TextToSpeech(ApplicationContext, new TextSpeechListener(_textToSpeech));
-			_textToSpeech = new TextToSpeech(ApplicationContext, new TextSpeechListener(_textToSpeech));
+			// One engine: its listener gets it once built, before the engine reports it is ready,
+			// and sets its language.
+			var speechListener = new TextSpeechListener(null);
+			_textToSpeech = new TextToSpeech(ApplicationContext, speechListener);
+			speechListener.Tts = _textToSpeech;
 			
 			_onPath = true;
 			// GPS updates come at most once per second and only after at least 3 meters of

@@ -248,7 +248,9 @@ namespace CardioDroid
 				viewIntent.SetAction(Intent.ActionView);
 				viewIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.NoHistory);
 				viewIntent.PutExtra("WPTName", enteredWpt.name);
-				b.SetContentIntent(PendingIntent.GetActivity(this, 0, viewIntent, 0));
+				// UpdateCurrent puts this waypoint's name in the PendingIntent that the request code
+				// may already hold.
+				b.SetContentIntent(PendingIntent.GetActivity(this, 0, viewIntent, PendingIntentFlags.UpdateCurrent));
 			}
 
 

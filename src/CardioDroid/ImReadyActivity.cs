@@ -488,8 +488,8 @@ namespace CardioDroid
                 }
             }
 
-            // This loop runs for the life of the process once started, updating the timer every
-            // second while a session is running.
+            // This loop runs for the life of this activity, updating the timer every second while
+            // a session is running.
             updateElapsedTime();
             // A session counts as in progress if any time has elapsed even when paused. Such a
             // paused session shows START so it can be resumed.
@@ -935,11 +935,11 @@ namespace CardioDroid
 
         /// <summary>
         /// The loop polls every second and only pushes a value while running, so a paused timer
-        /// keeps its last text.
+        /// keeps its last text. It ends once the activity is destroyed.
         /// </summary>
         private async void updateElapsedTime()
         {
-                while(true)
+                while(!IsDestroyed)
                 {
                     await Task.Delay(1000);
                     if (_activePathService.IsRunning)

@@ -93,16 +93,21 @@ namespace CardioDroid
             view.FindViewById<TextView>(Resource.Id.poi_sub_name).Text = child.Address;
 
 
-            // On a recycled view each bind adds another handler, so one tap can start several
-            // activities.
-            view.Click += delegate {
-                var intent = new Intent(_context, typeof(POIDetailsActivity));
-                // The detail screen finds the POI again by these coordinates, so two POIs must not
-                // share a position.
-                intent.PutExtra("POILat", child.Position.Latitude);
-                intent.PutExtra("POILng", child.Position.Longitude);
-				_context.StartActivity(intent);
-            };
+            // The row keeps the POI it shows; its one click handler, added when the row is
+            // inflated, opens that POI, so a recycled row opens only its current one.
+            view.Tag = new POIChild(child);
+            if (convertView == null)
+            {
+                view.Click += delegate {
+                    var shown = ((POIChild)view.Tag).POI;
+                    var intent = new Intent(_context, typeof(POIDetailsActivity));
+                    // The detail screen finds the POI again by these coordinates, so two POIs must not
+                    // share a position.
+                    intent.PutExtra("POILat", shown.Position.Latitude);
+                    intent.PutExtra("POILng", shown.Position.Longitude);
+                    _context.StartActivity(intent);
+                };
+            }
             
             return view;
         }

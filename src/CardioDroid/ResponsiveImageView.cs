@@ -20,6 +20,12 @@ namespace CardioDroid
 
 		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{
+			// With no image yet there is no ratio, so the view measures as a plain ImageView.
+			if (Drawable == null)
+			{
+				base.OnMeasure (widthMeasureSpec, heightMeasureSpec);
+				return;
+			}
 			int height;
 			int width = MeasureSpec.GetSize (widthMeasureSpec);
 			// Integer math truncates; this needs a drawable with a nonzero intrinsic width.

@@ -19,13 +19,12 @@ namespace CardioDroid
             _loading.Show();
         }
 
+        /// <summary>
+        /// Shows the dialog again, e.g. after Dismiss, without blocking the calling thread.
+        /// </summary>
         public void Show()
         {
-            // Spins for as long as the dialog is visible, blocking the calling thread.
-            while (_loading.IsShowing)
-            {
-                continue;
-            }
+            _loading.Show();
         }
 
         public void Dismiss()

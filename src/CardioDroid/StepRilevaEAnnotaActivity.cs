@@ -206,6 +206,7 @@ namespace CardioDroid
 		{
 			Button btnRestartTimer = (Button)sender;
 			var video = FindViewById<VideoView> (Resource.Id.video_view1);
+			video.Pause ();
 			video.SeekTo (0);
 			btnRestartTimer.Click -= BtnRestartTimerClickHandler;
 			btnRestartTimer.Click += BtnStartTimerClickHandler;

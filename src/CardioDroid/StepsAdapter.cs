@@ -131,6 +131,7 @@ namespace CardioDroid
 					} 
 					else 
 					{
+						borgView_txt.Text = string.Empty;
 						var arrow = view.FindViewById (Resource.Id.arrow_effort);
 						arrow.Visibility = ViewStates.Gone;
 					}

@@ -7,9 +7,10 @@ using System;
 namespace CardioDroid
 {
 	/// <summary>
-	/// Sets the speech language to Italian once the engine reports it is ready.
+	/// Sets the speech language to Italian once the engine reports it is ready. A Java object of
+	/// its own, so the engine has a listener to call.
 	/// </summary>
-	public class TextSpeechListener : TextToSpeech.IOnInitListener, IJavaObject, IDisposable
+	public class TextSpeechListener : Java.Lang.Object, TextToSpeech.IOnInitListener
 	{
 		private const string TAG = "ttsListener";
 		private TextToSpeech _tts;
@@ -17,6 +18,15 @@ namespace CardioDroid
 		public TextSpeechListener(TextToSpeech tts)
 		{
 			_tts = tts;
+		}
+
+		/// <summary>
+		/// The engine that this listener configures; it is built with the listener, so it is handed
+		/// over once built.
+		/// </summary>
+		public TextToSpeech Tts
+		{
+			set { _tts = value; }
 		}
 
 		/// <summary>
@@ -32,21 +42,6 @@ namespace CardioDroid
 			else if (status == OperationResult.Error)
 			{
 				Resolver.Resolve<ILogger>().Error(TAG, "Failed to initialize Text to speech");
-			}
-		}
-
-		public void Dispose()
-		{
-		}
-
-		/// <summary>
-		/// The handle is always zero here, so this object is not backed by a Java peer.
-		/// </summary>
-		public IntPtr Handle
-		{
-			get
-			{
-				return IntPtr.Zero;
 			}
 		}
 	}

@@ -130,11 +130,23 @@ namespace CardioDroid.Tests
 		{
 			using (var phone = new Phone())
 			{
+				// A main screen opened and closed again no longer runs its timer.
+				var main = phone.Screen<ImReadyActivity>();
+				phone.Start<ImReadyActivity>();
+				Phone.WaitFor(() => phone.Device.ResumedActivity != main);
+				var closed = phone.Screen<ImReadyActivity>();
+				phone.Back();
+				Func<string> closedTime = () => Android.App.ActivityThread.Run(() => closed.FindViewById<TextView>(Phone.Id("txt_actual_time")).Text);
+				var stopped = closedTime();
+
 				phone.StartWalk(80);
 				var walk = Phone.Service<IActivePathService>();
 				Assert.Equal("PAUSA", phone.Text("btn_start"));
 				Phone.WaitFor(() => phone.Text("txt_actual_time") != "00 : 00 : 00");
 				Assert.Matches("^00 : 00 : 0[1-9]$", phone.Text("txt_actual_time"));
+				// a timer's turn while the walk runs
+				System.Threading.Thread.Sleep(1100);
+				Assert.Equal(stopped, closedTime());
 
 				phone.Click("btn_start");
 				Assert.Equal("START", phone.Text("btn_start"));

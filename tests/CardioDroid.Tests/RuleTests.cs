@@ -6,12 +6,14 @@ using System.Xml.Linq;
 using AD;
 using AD.IoC.TinyIoC;
 using Android.App;
+using Android.Content;
 using Cardio.Core;
 using CardioDroid;
 using Geo;
 using Geo.Gps;
 using Geo.Measure;
 using TinyIoC;
+using Xamarin;
 using Xunit;
 
 namespace CardioDroid.Tests
@@ -68,10 +70,19 @@ namespace CardioDroid.Tests
 				Phone.WaitFor(() => raised.Count == 3 && !phone.Device.RunningServices.OfType<GeofenceTransitionsIntentSvc>().Any());
 				Assert.Equal(new[] { "step 2", "info " + Points("wpt")[2].Element(G + "desc").Value, "info exit" }, raised);
 
+				// In the background each step's notification opens its own waypoint.
+				phone.Device.MoveToBackground();
+				go("CAS_STEP2");
+				go("CAS_STEP3");
+				Phone.WaitFor(() => phone.Device.Events.Contains("notification: Tappa 3: rallenta il passo"));
+				var notifications = (NotificationManager)Application.Context.GetSystemService(Context.NotificationService);
+				notifications.GetActiveNotifications().Single().Notification.ContentIntent.Send();
+				Assert.Equal("CAS_STEP3", phone.Screen<StepRilevaEAnnotaActivity>().Intent.GetStringExtra("WPTName"));
+
 				geofences.UnregisterWaypoints();
 				go("CAS_STEP2");
 				Assert.Empty(phone.Device.RunningServices.OfType<GeofenceTransitionsIntentSvc>());
-				Assert.Equal(3, raised.Count);
+				Assert.Equal(5, raised.Count);
 			}
 		}
 
@@ -177,6 +188,17 @@ namespace CardioDroid.Tests
 				Assert.False(walk.IsRunning);
 				monitor.LastTrackedLocation = At("CAS_INFO2");
 				Assert.Equal(new[] { "step foreground", "info background", "info exit", "info background", "info exit", "step background", "off route foreground" }, raised);
+			}
+		}
+
+		[Fact]
+		public void ALogMessageWithNoArgumentsIsKeptAsItIs()
+		{
+			using (new Phone())
+			{
+				const string message = "Unexpected character encountered while parsing value: {. Path '', line 1, position 1.";
+				Phone.Service<ILogger>().Error("test", message);
+				Assert.Contains("E:test : " + message, Insights.Events);
 			}
 		}
 

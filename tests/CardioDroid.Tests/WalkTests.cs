@@ -7,6 +7,7 @@ using Android.Content;
 using Android.Widget;
 using Cardio.Core;
 using CardioDroid;
+using Xamarin;
 using Xunit;
 
 namespace CardioDroid.Tests
@@ -127,9 +128,12 @@ namespace CardioDroid.Tests
 				Assert.Equal("Leggero", phone.Text("borg_value"));
 				Assert.Equal(new[] { 2, 3 }, Enumerable.Range(1, 10).Where(i => phone.Shows("borgCursor" + i)));
 
+				var ready = Insights.Events.Count(e => e == "D:ttsListener : Language setted");
 				phone.Click("buttonstartstep");
 				phone.Screen<ImReadyActivity>();
 				Assert.Contains(phone.Device.RunningServices, s => s is ActivePathMonitor);
+				// The monitor's speech engine is set to Italian once it is ready.
+				Phone.WaitFor(() => Insights.Events.Count(e => e == "D:ttsListener : Language setted") == ready + 1);
 				Assert.True(Phone.Service<IActivePathService>().IsRunning);
 				Assert.True(phone.Stored("session_state.dat"));
 			}

@@ -32,6 +32,11 @@ namespace Android.App
 
 		public bool IsFinishing { get; internal set; }
 
+		public bool IsDestroyed
+		{
+			get { return LifeState == State.Destroyed; }
+		}
+
 		public Window Window
 		{
 			get { return window ?? (window = new Window(this)); }

@@ -96,6 +96,11 @@ namespace Android.Widget
 			});
 		}
 
+		public void Pause()
+		{
+			IsPlaying = false;
+		}
+
 		public void SeekTo(int msec)
 		{
 		}

@@ -71,6 +71,8 @@ namespace Android.Views
 
 		public Drawable Background { get; set; }
 
+		public Java.Lang.Object Tag { get; set; }
+
 		public TextAlignment TextAlignment { get; set; }
 
 		public IViewParent Parent { get; internal set; }
