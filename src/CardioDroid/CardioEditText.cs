@@ -48,8 +48,7 @@ namespace CardioDroid
 			if (keyCode == Keycode.Enter || keyCode == Keycode.Forward) {
 				HideKeyboard ();
 			} 
-			// The event is passed to OnKeyPreIme, not OnKeyUp.
-			return base.OnKeyPreIme (keyCode, e);
+			return base.OnKeyUp (keyCode, e);
 		}
 		#endregion
 

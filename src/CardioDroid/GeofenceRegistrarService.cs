@@ -85,11 +85,8 @@ namespace CardioDroid
                 _logger.Debug(TAG, "Removing Geofences...");
             }
 
+            // The client stays connected until the result arrives, in OnResult.
             result.SetResultCallback(this);
-            // Disconnecting right after sending the request clears the in-progress flag before the
-            // result arrives.
-            _googleApiClient.Disconnect();
-            _myRequestInProgress = false;
 
             _logger.Debug(TAG, "Ending");
         }
@@ -109,6 +106,12 @@ namespace CardioDroid
         public void OnResult(Java.Lang.Object result)
         {
             _logger.Debug(TAG, "Entering OnResult");
+            // A request made since this one was sent has restarted the connection, and ends it.
+            if (_googleApiClient.IsConnected)
+            {
+                _googleApiClient.Disconnect();
+                _myRequestInProgress = false;
+            }
 
             var addRemoveGeofencesResult = result.JavaCast<Statuses>();
             if (addRemoveGeofencesResult.IsSuccess)

@@ -136,8 +136,9 @@ namespace CardioDroid
                     ma2gps.SetTextColor(this.Resources.GetColor(Resource.Color.CardioBlue));
                 }
 
-                // DrawPath adds markers and the polyline without clearing the map, so overlays of
-                // earlier paths stay on it.
+                // DrawPath adds markers and the polyline without clearing the map, so the earlier
+                // path's overlays are cleared first.
+                mapFragment.Map.Clear();
                 DrawPath(data, wpts);
                 CenterMap();
             }
@@ -363,7 +364,10 @@ namespace CardioDroid
                             
                         }
                     }
-                    catch (Exception){}
+                    catch (Exception e)
+                    {
+                        Resolver.Resolve<ILogger>().Exception(TAG, e, e.Message);
+                    }
                 });
             }
         }

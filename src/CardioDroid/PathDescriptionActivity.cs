@@ -123,8 +123,8 @@ namespace CardioDroid
 			FindViewById (Resource.Id.sendMail).Click += (object sender, EventArgs e) => 
 			{
 				Intent emailIntent = new Intent(Intent.ActionSend);
-				emailIntent.SetData(Android.Net.Uri.Parse("mailto:"));
-				emailIntent.SetType("text/plain");
+				// Data and type together, as setting one alone clears the other.
+				emailIntent.SetDataAndType(Android.Net.Uri.Parse("mailto:"), "text/plain");
 				emailIntent.PutExtra (Android.Content.Intent.ExtraEmail, new[] { Constants.CARDIO_MAIL });
 				this.StartActivity(Intent.CreateChooser(emailIntent, "Send mail..."));
 			};

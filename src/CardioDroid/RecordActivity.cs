@@ -131,13 +131,14 @@ namespace CardioDroid
 			if (step.StepNo == 0) {
 				view.FindViewById (Resource.Id.FatigueGradeRow).Visibility = ViewStates.Gone;
 				view.FindViewById (Resource.Id.TempoRow).Visibility = ViewStates.Gone;
+				view.FindViewById (Resource.Id.linearLayoutRowContainer).SetBackgroundColor (Color.Rgb (220, 220, 220));
 				var path = ((SessionHeader)GetGroup (groupPosition)).Session.Percorso;
 				_data.SelectPathByName (path);
 			} else {
 				view.FindViewById (Resource.Id.FatigueGradeRow).Visibility = ViewStates.Visible;
 				view.FindViewById (Resource.Id.TempoRow).Visibility = ViewStates.Visible;
-				// Set on every non-zero step because recycled views may still carry the white
-				// background of an earlier last child.
+				// Set on every step, as for step 0 above, because recycled views may still carry the
+				// white background of an earlier last child.
 				view.FindViewById (Resource.Id.linearLayoutRowContainer).SetBackgroundColor (Color.Rgb (220, 220, 220));
 				// Fatigue shows "-" only when the step allows a fatigue grade (max > 0) but none
 				// was recorded. Otherwise the row is hidden.

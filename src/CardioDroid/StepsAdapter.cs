@@ -146,11 +146,16 @@ namespace CardioDroid
 					clockView_txt.Text = "-";
 				}
 
-				// The last row gets a white background.
+				// The last row gets a white background, the others none, as a recycled row may
+				// carry the header's grey or the last row's white.
 				if (position == items.Count-1)
 				{
 					var cell = view.FindViewById (Resource.Id.stepscell);
 					cell.SetBackgroundColor (Color.White);
+				}
+				else
+				{
+					view.FindViewById (Resource.Id.stepscell).SetBackgroundColor (Color.Transparent);
 				}
 			}
 

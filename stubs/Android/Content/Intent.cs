@@ -96,6 +96,13 @@ namespace Android.Content
 			return this;
 		}
 
+		public Intent SetDataAndType(Android.Net.Uri data, string type)
+		{
+			Data = data;
+			Type = type;
+			return this;
+		}
+
 		public Intent SetFlags(ActivityFlags flags)
 		{
 			Flags = flags;

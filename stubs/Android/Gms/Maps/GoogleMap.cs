@@ -107,6 +107,13 @@ namespace Android.Gms.Maps
 			return polyline;
 		}
 
+		public void Clear()
+		{
+			markers.Clear();
+			circles.Clear();
+			polylines.Clear();
+		}
+
 		public void MoveCamera(CameraUpdate update)
 		{
 			LastCameraUpdate = update;
