@@ -106,7 +106,8 @@ namespace CardioDroid
         public void OnResult(Java.Lang.Object result)
         {
             _logger.Debug(TAG, "Entering OnResult");
-            // A request made since this one was sent has restarted the connection, and ends it.
+            // A request made since this one was sent has restarted the connection; its own result
+            // ends it.
             if (_googleApiClient.IsConnected)
             {
                 _googleApiClient.Disconnect();
