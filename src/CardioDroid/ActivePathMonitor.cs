@@ -106,15 +106,15 @@ namespace CardioDroid
 			_monitorService.OnStepEnterBackground += (sender, e) => 
 			{
 				//notifico l'ingresso
-				var ill = (Vibrator) GetSystemService(Service.VibratorService);
-				ill.Vibrate(500);
+				var vibrator = (Vibrator) GetSystemService(Service.VibratorService);
+				vibrator.Vibrate(500);
 				NotifyMe(_monitorService.NearestWaypoint);
 			};
 			
 			_monitorService.OnStepEnterForeground += (sender, e) =>
 			{
-				var il = (Vibrator) GetSystemService(Service.VibratorService);
-				il.Vibrate(500);
+				var vibrator = (Vibrator) GetSystemService(Service.VibratorService);
+				vibrator.Vibrate(500);
 
 				var intent = new Intent(Application.Context, typeof(StepRilevaEAnnotaActivity));
 				intent.SetAction(Intent.ActionView);
@@ -132,8 +132,8 @@ namespace CardioDroid
 			};
 			_monitorService.OnInfoEnterBackground += (sender, e) =>
 			{
-				var ill = (Vibrator)GetSystemService(Service.VibratorService);
-				ill.Vibrate(500);
+				var vibrator = (Vibrator)GetSystemService(Service.VibratorService);
+				vibrator.Vibrate(500);
 				NotifyMe(_monitorService.NearestWaypoint);
 			};
 			_monitorService.OnInfoEnterForeground += (sender, e) =>
@@ -177,8 +177,8 @@ namespace CardioDroid
 				
 			IFileStore fileStore = Resolver.Resolve<IFileStore>();
 			
-			IGeofenceHandlerService gh = Resolver.Resolve<IGeofenceHandlerService>();
-			gh.InfoDescription = string.Empty;
+			IGeofenceHandlerService geofenceHandler = Resolver.Resolve<IGeofenceHandlerService>();
+			geofenceHandler.InfoDescription = string.Empty;
 
 
 			while (_onPath)
@@ -238,8 +238,8 @@ namespace CardioDroid
 				intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ReorderToFront);
 				intent.PutExtra(Constants.INTENT_EXTRA_WPTNAME, waypoint.name);
 				
-				var pendinginent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent);
-				notification.SetContentIntent(pendinginent);
+				var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent);
+				notification.SetContentIntent(pendingIntent);
 			}
 
 			var n = notification.Build();
@@ -273,17 +273,17 @@ namespace CardioDroid
 			}
 
 			ActivityManager am = (ActivityManager)context.GetSystemService(Context.ActivityService);
-			var runningServices = am.RunningAppProcesses;
+			var appProcesses = am.RunningAppProcesses;
 
-			if (runningServices == null)
+			if (appProcesses == null)
 			{
 				return false;
 			}
 
 			string packageName = context.PackageName;
-			foreach (ActivityManager.RunningAppProcessInfo service in runningServices)
+			foreach (ActivityManager.RunningAppProcessInfo appProcess in appProcesses)
 			{
-				if (service.Importance == Importance.Foreground && service.ProcessName.Equals(packageName))
+				if (appProcess.Importance == Importance.Foreground && appProcess.ProcessName.Equals(packageName))
 				{
 					return true;
 				}

@@ -29,9 +29,9 @@ namespace CardioDroid
 
 			SetContentView (Resource.Layout.ExitPathLayout);
 
-			var alfaButtonContinuePath = FindViewById<Button>(Resource.Id.continue_path_button);
+			var continuePathButton = FindViewById<Button>(Resource.Id.continue_path_button);
 			
-			alfaButtonContinuePath.Click += (sender, e) => {
+			continuePathButton.Click += (sender, e) => {
 				
 				Finish();
 			};

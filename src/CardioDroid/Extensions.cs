@@ -70,12 +70,12 @@ namespace CardioDroid
 		/// </summary>
 		public static IGeofence ToGeofence(this GpxWaypoint wp)
 		{
-			var gb = new GeofenceBuilder()
+			var builder = new GeofenceBuilder()
 				.SetRequestId(wp.name)
 				.SetTransitionTypes(Geofence.GeofenceTransitionEnter | Geofence.GeofenceTransitionExit)
 				.SetCircularRegion((double)wp.lat, (double)wp.lon, 15f)
 				.SetExpirationDuration(Geofence.GeofenceNeverExpire);
-			return gb.Build();
+			return builder.Build();
 		}
 	}
 }

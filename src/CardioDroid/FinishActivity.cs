@@ -21,10 +21,10 @@ namespace CardioDroid
 		
 			SetContentView (Resource.Layout.FinishLayout);
 
-			var alfaButtonGoToMenu = FindViewById<Button>(Resource.Id.goto_menu_button);
+			var goToMenuButton = FindViewById<Button>(Resource.Id.goto_menu_button);
 
 			// Finish after starting the summary, so Back does not return to this screen.
-			alfaButtonGoToMenu.Click += (sender, e) => {
+			goToMenuButton.Click += (sender, e) => {
 				StartActivity(typeof(SummaryActivity));
 				Finish();
 				return;

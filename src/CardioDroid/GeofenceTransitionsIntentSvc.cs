@@ -123,14 +123,14 @@ namespace CardioDroid
 									_geofenceHandler.WayPointEnter();
 
 									// save current waypoint
-									IFileStore ifs = Resolver.Resolve<IFileStore>();
+									IFileStore fileStore = Resolver.Resolve<IFileStore>();
 									// Progress is written only when a session file already exists.
 									// Otherwise the new step lives only in the handler.
-									if (ifs.Exists("session_state.dat"))
+									if (fileStore.Exists("session_state.dat"))
 									{
 										SessionState state = activePathService.GetPathState();
 										state.CurrentStep = _geofenceHandler.CurrentStepNo;
-										ifs.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(state));
+										fileStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(state));
 									}
 
 									// if app is in foreground...
@@ -205,9 +205,9 @@ namespace CardioDroid
 						}
 
 					}
-					catch (Exception e3)
+					catch (Exception e)
 					{
-						_logger.Exception(TAG, e3, e3.Message);
+						_logger.Exception(TAG, e, e.Message);
 						throw;
 					}
 				}
@@ -234,7 +234,7 @@ namespace CardioDroid
 				text = AD.Resolver.Resolve<Cardio.Core.IGpsDataService>().GetWaypointByName(enteredWpt.name).Info.Titolo1;
 			}
 
-			Notification.Builder b = new Notification.Builder(this)
+			Notification.Builder builder = new Notification.Builder(this)
 				.SetContentTitle ("Cardiowalk")
 				.SetContentText (text)
 				.SetSmallIcon (Resource.Drawable.ic_action_warning)
@@ -250,11 +250,11 @@ namespace CardioDroid
 				viewIntent.PutExtra("WPTName", enteredWpt.name);
 				// UpdateCurrent puts this waypoint's name in the PendingIntent that the request code
 				// may already hold.
-				b.SetContentIntent(PendingIntent.GetActivity(this, 0, viewIntent, PendingIntentFlags.UpdateCurrent));
+				builder.SetContentIntent(PendingIntent.GetActivity(this, 0, viewIntent, PendingIntentFlags.UpdateCurrent));
 			}
 
 
-			Notification notification = b.Build();
+			Notification notification = builder.Build();
 
 				// Get the notification Manager
 				NotificationManager notificationManager =	GetSystemService (NotificationService) as NotificationManager;

@@ -55,7 +55,7 @@ namespace CardioDroid
 
         const string TAG = "ReadyActivity";
 
-        static Intent _farServiceIntent;
+        static Intent _monitorServiceIntent;
         
         const int NO_GPS_DIALOG = 0;
         const int TOO_FAR_DIALOG = 1;
@@ -410,7 +410,7 @@ namespace CardioDroid
 
             mapFragment = SupportFragmentManager.FindFragmentById(Resource.Id.ready_mapFragment) as SupportMapFragment;
 
-            _farServiceIntent = new Intent("com.albemex.CardioWalk.ActivePathMonitor");
+            _monitorServiceIntent = new Intent("com.albemex.CardioWalk.ActivePathMonitor");
 
             _gpsService = Resolver.Resolve<IGpsDataService>();
             _poiService = Resolver.Resolve<IPOIDataService>();
@@ -562,9 +562,9 @@ namespace CardioDroid
                     Mint.StartSession(this);
                     Mint.LogEvent(string.Format("Inizio percorso {0}", _activePathService.ActivePath.Description));
                     CenterMap();
-                    var StepIntent = new Intent (this, typeof(StepRilevaEAnnotaActivity));
-                    StepIntent.PutExtra("WPTName", _gpsService.GetStartingWaypointName());
-                    StartActivity(StepIntent);
+                    var stepIntent = new Intent (this, typeof(StepRilevaEAnnotaActivity));
+                    stepIntent.PutExtra("WPTName", _gpsService.GetStartingWaypointName());
+                    StartActivity(stepIntent);
                     FindViewById<TextView>(Resource.Id.txt_path_desc).Text = _activePathService.ActivePath.ExtraInfo[0].Titolo2;
                     FindViewById<TextView>(Resource.Id.txt_step_description_number).Text = "1";
                 }
@@ -708,11 +708,11 @@ namespace CardioDroid
                 ViewConfiguration = MOVING;
                 FindViewById<Button>(Resource.Id.btn_start).Text = "PAUSA";
                 // The intent may be null if this fires before OnCreate set it on a fresh process.
-                if (_farServiceIntent == null)
+                if (_monitorServiceIntent == null)
                 {
-                    _farServiceIntent = new Intent("com.albemex.CardioWalk.ActivePathMonitor");
+                    _monitorServiceIntent = new Intent("com.albemex.CardioWalk.ActivePathMonitor");
                 }
-                this.StartService(_farServiceIntent);
+                this.StartService(_monitorServiceIntent);
                 
 
                 // A fresh session begins before the first step, so the step counter returns to 0.
@@ -781,11 +781,10 @@ namespace CardioDroid
             });
         }
 
-        private int PixelsToDp(int pixels)
+        private int DpToPixels(int dp)
         {
-            // Despite the name, this converts a dp value to pixels for the current display
-            // density.
-            return (int)Android.Util.TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, pixels, Resources.DisplayMetrics);
+            // For the current display density.
+            return (int)Android.Util.TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, dp, Resources.DisplayMetrics);
         }
 
         /// <summary>
@@ -1080,8 +1079,8 @@ namespace CardioDroid
                         {
                             _activePathService.Stop();
 
-                            var farIntet = new Intent(this, typeof(ActivePathMonitor));
-                            StopService(farIntet);
+                            var monitorIntent = new Intent(this, typeof(ActivePathMonitor));
+                            StopService(monitorIntent);
                             Mint.CloseSession(this);
                             Mint.Flush();
                         }

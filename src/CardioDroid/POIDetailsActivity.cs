@@ -126,12 +126,12 @@ namespace CardioDroid
                 phoneButton.Visibility = ViewStates.Gone;
             }
 
-            Button wsiteButton = FindViewById<Button>(Resource.Id.button_web_site);
+            Button webSiteButton = FindViewById<Button>(Resource.Id.button_web_site);
             if (poi.WebSite != null)
             {
-                wsiteButton.Text = poi.WebSite;
+                webSiteButton.Text = poi.WebSite;
 
-                wsiteButton.Click += delegate
+                webSiteButton.Click += delegate
                 {
                     var url = poi.WebSite;
                     // A scheme is added when absent, because a URI with no scheme gives ActionView
@@ -140,13 +140,13 @@ namespace CardioDroid
                     {
                         url = "http://" + url;
                     }
-                    var call = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
-                    StartActivity(call);
+                    var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+                    StartActivity(intent);
                 };
             }
             else
             {
-                wsiteButton.Visibility = ViewStates.Gone;
+                webSiteButton.Visibility = ViewStates.Gone;
             }
 
             FindViewById<TextView>(Resource.Id.poi_label_name).Text = poi.Title;
@@ -169,14 +169,14 @@ namespace CardioDroid
 				FindViewById<FontTextView>(Resource.Id.poi_orario).Text = string.Empty;
 			}
 
-            var alfaBackButton = FindViewById(Resource.Id.back_button_bar);
-            alfaBackButton.Click += delegate {
+            var backButton = FindViewById(Resource.Id.back_button_bar);
+            backButton.Click += delegate {
                 Finish();
             };
 
-            var alfaVoiceButton = FindViewById<Button>(Resource.Id.voice_button);
+            var voiceButton = FindViewById<Button>(Resource.Id.voice_button);
 
-            alfaVoiceButton.Click += (o, e) =>
+            voiceButton.Click += (o, e) =>
             {
                 StartActivity(typeof(RecordActivity));
             };
@@ -189,15 +189,15 @@ namespace CardioDroid
         public BitmapDescriptor CreatePOIIcon()
         {
 
-            int circle_pradius = 20;
+            int circleRadius = 20;
             Bitmap bitmap;
-            bitmap = Bitmap.CreateBitmap(2 * circle_pradius, 2 * circle_pradius, Bitmap.Config.Argb8888);
+            bitmap = Bitmap.CreateBitmap(2 * circleRadius, 2 * circleRadius, Bitmap.Config.Argb8888);
 
             Canvas canvas = new Canvas(bitmap);
 
             var paint = new Paint();
             paint.Color = Color.Rgb(0, 158, 226);
-            canvas.DrawCircle(circle_pradius, circle_pradius, circle_pradius, paint);
+            canvas.DrawCircle(circleRadius, circleRadius, circleRadius, paint);
             return BitmapDescriptorFactory.FromBitmap(bitmap);
 
         }

@@ -70,9 +70,9 @@ namespace CardioDroid
 			// removed; a path with no matching layout makes GetField return null and this line
 			// throws.
 			string name = string.Format("Info{0}", data.ActivePath.Name.Replace(" ", string.Empty));
-			var constant = (int) typeof(Resource.Layout).GetField(name).GetValue(null);
+			var layoutId = (int) typeof(Resource.Layout).GetField(name).GetValue(null);
 			var frame = FindViewById<FrameLayout>(Resource.Id.scrollInfoView);
-			var view = this.LayoutInflater.Inflate(constant, null);
+			var view = this.LayoutInflater.Inflate(layoutId, null);
 			frame.AddView(view);
 
 			FindViewById<TextView>(Resource.Id.pathTitleInfoView).Text = data.ActivePath.Name;

@@ -80,15 +80,15 @@ namespace CardioDroid
 				borgCursor.Visibility = ViewStates.Visible;
 
 			}
-			var alfaButtonStartStep = FindViewById<Button>(Resource.Id.buttonstartstep);
+			var startStepButton = FindViewById<Button>(Resource.Id.buttonstartstep);
 
-			alfaButtonStartStep.Click += (sender, e) => {
-                var readStore = Resolver.Resolve<IFileStore>();
+			startStepButton.Click += (sender, e) => {
+                var fileStore = Resolver.Resolve<IFileStore>();
                 
                 // The saved state is written at every phase, so a walk can be restored on the next launch.
                 SessionState pathSaveState = activePath.GetPathState();
                 pathSaveState.CurrentStep = Resolver.Resolve<IGeofenceHandlerService>().CurrentStepNo;
-                readStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(pathSaveState));
+                fileStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(pathSaveState));
 
                 // Only the first phase starts the background monitor and resets the geofence step
                 // counter before the path starts.

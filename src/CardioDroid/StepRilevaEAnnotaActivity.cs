@@ -85,7 +85,7 @@ namespace CardioDroid
 		{
 			base.OnCreate (bundle);
 
-			var _data = Resolver.Resolve<IGpsDataService> ();
+			var data = Resolver.Resolve<IGpsDataService> ();
 			activePath = Resolver.Resolve<IActivePathService> ();
 
 			var logger = Resolver.Resolve<ILogger> ();
@@ -94,7 +94,7 @@ namespace CardioDroid
 			// same key.
 			var wpname = Intent.GetStringExtra ("WPTName");
 
-			wpinfo = _data.GetWaypointByName (wpname);
+			wpinfo = data.GetWaypointByName (wpname);
 			logger.Debug (TAG, "Step No: {0}", wpinfo.StepNumber);
 			logger.Debug (TAG, "WP type: {0}", wpinfo.Waypoint.type);
 			logger.Debug (TAG, "Dist. da percorrere (M): {0}", wpinfo.Info.DistanzaDaPercorrere);

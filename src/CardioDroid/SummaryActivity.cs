@@ -25,22 +25,22 @@ namespace CardioDroid
 			base.OnCreate (bundle);
 			SetContentView (Resource.Layout.SummaryLayout);
 
-			var alfaRecordButton = FindViewById<Button>(Resource.Id.voice_button);
+			var recordButton = FindViewById<Button>(Resource.Id.voice_button);
 
-			alfaRecordButton.PaintFlags = PaintFlags.UnderlineText;
+			recordButton.PaintFlags = PaintFlags.UnderlineText;
 
-			alfaRecordButton.Click += (o, e) =>
+			recordButton.Click += (o, e) =>
 			{
 				StartActivity(typeof(RecordActivity));
 			};
 
-			var alfaButtonMusicList = FindViewById<Button>(Resource.Id.buttonmusiclist);
+			var poiListButton = FindViewById<Button>(Resource.Id.buttonmusiclist);
 
-			alfaButtonMusicList.Click += (sender, e) => {
-				var desIntent = new Intent(this,typeof(PathDescriptionActivity));
-				// viewConfig 1 asks PathDescriptionActivity for its music-list view.
-				desIntent.PutExtra("viewConfig", 1);
-				this.StartActivity(desIntent);
+			poiListButton.Click += (sender, e) => {
+				var descriptionIntent = new Intent(this,typeof(PathDescriptionActivity));
+				// viewConfig 1 asks PathDescriptionActivity for its POI list view.
+				descriptionIntent.PutExtra("viewConfig", 1);
+				this.StartActivity(descriptionIntent);
 				return;
 			};
 

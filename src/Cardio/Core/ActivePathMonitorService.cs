@@ -107,8 +107,8 @@ namespace Cardio.Core
 					Resolver.Resolve<IJsonConverter> ().SerializeObject (state)
 				);
 			}
-			var geofenceHservice = Resolver.Resolve<IGeofenceHandlerService> ();
-			geofenceHservice.InfoDescription = string.Empty;
+			var geofenceHandler = Resolver.Resolve<IGeofenceHandlerService> ();
+			geofenceHandler.InfoDescription = string.Empty;
 			NearestWaypoint = null;
 			_logger.Debug (TAG, "Handle service");
 			if (location != null) {
@@ -168,8 +168,8 @@ namespace Cardio.Core
 
 							// The geofence handler holds the step to be walked next, one past the
 							// reached waypoint.
-							geofenceHservice.CurrentStepNo = wayPointData.StepNumber + 1;
-							geofenceHservice.WayPointEnter ();
+							geofenceHandler.CurrentStepNo = wayPointData.StepNumber + 1;
+							geofenceHandler.WayPointEnter ();
 
 							if (IsAppOnForeground) {
 								_logger.Debug (TAG, "in foreground launch intent");
@@ -207,12 +207,12 @@ namespace Cardio.Core
 							lastCheckedWpInfo = nearestWpt.WayPoint;
 							_logger.Debug ("DBG1", "Enter Info");
 
-							geofenceHservice.InfoDescription = nearestWpt.WayPoint.desc;
+							geofenceHandler.InfoDescription = nearestWpt.WayPoint.desc;
 							if (!IsAppOnForeground) {
 								OnInfoEnterBackground (this, new EventArgs ());
 							} else {
-								geofenceHservice.InfoPointEnter ();
-								InfoDescription = geofenceHservice.InfoDescription;
+								geofenceHandler.InfoPointEnter ();
+								InfoDescription = geofenceHandler.InfoDescription;
 								OnInfoEnterForeground (this, new EventArgs ());
 							}
 							_gpsService.LastWpNo = nearestWpt.WpNo;
@@ -222,8 +222,8 @@ namespace Cardio.Core
 							_logger.Debug ("DBG1", "Exit Info");
 
 							lastCheckedWpInfo = null;
-							geofenceHservice.InfoDescription = string.Empty;
-							geofenceHservice.InfoPointExit ();
+							geofenceHandler.InfoDescription = string.Empty;
+							geofenceHandler.InfoPointExit ();
 							OnInfoExit (this, new EventArgs ());
 						} else {
 							_logger.Debug (TAG, "Unusable nearest waypoint.. rollback");

@@ -219,7 +219,7 @@ namespace Cardio.Core
 		private Distance? _TotalDistanceInPath (IPosition from, IPosition to)
 		{
 			var dist = new Distance(0);
-			bool b = false;
+			bool found = false;
 			var last = new Fix(0, 0, System.DateTime.Now);
 			foreach (var t in _data.Data.Tracks)
 			{
@@ -227,11 +227,11 @@ namespace Cardio.Core
 				{
 					foreach (var f in s.Fixes)
 					{
-						if (!b && f.Equals(from))
+						if (!found && f.Equals(from))
 						{
-							b = true;
+							found = true;
 						}
-						else if (b)
+						else if (found)
 						{
 							dist += this._GetDistance(last, f);
 						}

@@ -17,9 +17,9 @@ namespace Cardio.Core
 		public static Distance CalculateDistance (this IPosition location1, IPosition location2)
 		{
 
-			// 40000 km is used as a whole circumference, not a radius, so the arc is 40000 * angle
-			// / 2π; a quarter turn (angle π/2) gives 10000 km.
-			double const_radius = 40000;
+			// The arc is the angle's share of the 40000 km circumference, 40000 * angle / 2π; a
+			// quarter turn (angle π/2) gives 10000 km.
+			double earthCircumference = 40000;
 
 			double d = 0;
 
@@ -38,7 +38,7 @@ namespace Cardio.Core
 			// the clamp keeps Acos from returning NaN.
 			double angle = Math.Acos (Math.Min (1.0, (Math.Sin (latitude2) * Math.Sin (latitude1)) + (Math.Cos (latitude2) * Math.Cos (latitude1) * Math.Cos (longDiff))));
 
-			d = (const_radius*angle)/(2 * Math.PI);
+			d = (earthCircumference*angle)/(2 * Math.PI);
 
 			return new Distance(d,Geo.Measure.DistanceUnit.Kilometer);
 			
@@ -47,7 +47,7 @@ namespace Cardio.Core
 		public static Distance CalculateDistance (this GpxWaypoint location1, Geo.Coordinate location2)
 		{
 			
-			double const_radius = 40000;
+			double earthCircumference = 40000;
 			
 			double d = 0;
 			
@@ -63,7 +63,7 @@ namespace Cardio.Core
 			
 			double angle = Math.Acos (Math.Min (1.0, (Math.Sin (latitude2) * Math.Sin (latitude1)) + (Math.Cos (latitude2) * Math.Cos (latitude1) * Math.Cos (longDiff))));
 			
-			d = (const_radius*angle)/(2 * Math.PI);
+			d = (earthCircumference*angle)/(2 * Math.PI);
 			
 			return new Distance(d,Geo.Measure.DistanceUnit.Kilometer);
 			

@@ -25,16 +25,16 @@ namespace Cardio.Core
 	    const string TAG = "GpsDataService";
 	    const string DATA_ASSET_NAME = "Paths.json";
 
-		public GpsDataService ( ILogger logger, IJsonConverter _serializer, IFileStore _fileStore )
+		public GpsDataService ( ILogger logger, IJsonConverter serializer, IFileStore fileStore )
 		{
             _logger = logger;
 			
-            var streamData = _fileStore.OpenReadFromAssets ( DATA_ASSET_NAME );
+            var streamData = fileStore.OpenReadFromAssets ( DATA_ASSET_NAME );
 
 			// The whole asset is read into one string before deserializing; a missing asset or bad
 			// JSON throws here, so the service cannot be built.
 			using ( var reader = new StreamReader ( streamData ) )
-				this.AvailablePaths = _serializer.DeserializeObject<List<PathInfo>> ( reader.ReadToEnd () );
+				this.AvailablePaths = serializer.DeserializeObject<List<PathInfo>> ( reader.ReadToEnd () );
 		}
 
 		/// <summary>
@@ -277,7 +277,7 @@ namespace Cardio.Core
 
 			// Placeholder predecessor. It is never summed, because the fix that matches `from`
 			// adds nothing.
-			var first = new Fix ( 0, 0, DateTime.Now );
+			var previous = new Fix ( 0, 0, DateTime.Now );
 			foreach ( var track in Data.Tracks ) 
 				foreach ( var segment in track.Segments ) 
 					foreach ( var fix in segment.Fixes ) 
@@ -287,12 +287,12 @@ namespace Cardio.Core
 						if ( !found && fix.Equals ( from ) )
 							found = true;
 						else if ( found )
-							dist += fix.CalculateDistance ( first );
+							dist += fix.CalculateDistance ( previous );
 
 						if ( fix.Equals ( to ) )
 							return dist;
 						
-						first = fix;
+						previous = fix;
 					}
 
 			return dist;
