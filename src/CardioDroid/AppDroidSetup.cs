@@ -49,7 +49,7 @@ namespace CardioDroid
 			ioc.Register<IActivePathMonitorService, ActivePathMonitorService>();
 
 			// use caslano gps path for testing
-			Resolver.Resolve<IGpsDataService>().SelectPathByName("Caslano");
+			Resolver.Resolve<IGpsDataService>().SelectPathByName(Constants.DEFAULT_PATH_NAME);
 		}
 
 		/// <summary>

@@ -73,7 +73,7 @@ namespace CardioDroid
 			var builder = new GeofenceBuilder()
 				.SetRequestId(wp.name)
 				.SetTransitionTypes(Geofence.GeofenceTransitionEnter | Geofence.GeofenceTransitionExit)
-				.SetCircularRegion((double)wp.lat, (double)wp.lon, 15f)
+				.SetCircularRegion((double)wp.lat, (double)wp.lon, Constants.WP_RADIUS_METERS)
 				.SetExpirationDuration(Geofence.GeofenceNeverExpire);
 			return builder.Build();
 		}

@@ -31,7 +31,7 @@ namespace CardioDroid
         private void setCustomFont(Context ctx, IAttributeSet attrs)
         {
             TypedArray a = ctx.ObtainStyledAttributes(attrs, Resource.Styleable.FontTextView);
-            String customFont = a.GetString(0);
+            String customFont = a.GetString(Resource.Styleable.FontTextView_customFont);
             setCustomFont(ctx, customFont);
             a.Recycle();
         }

@@ -112,7 +112,7 @@ namespace CardioDroid
 								if (activePathService.LastAnnotatedStep < count)
 								{
 									// vibra
-									Vibrator v = (Vibrator)GetSystemService("vibrator");
+									Vibrator v = (Vibrator)GetSystemService(VibratorService);
 									// Vibrate for 500 milliseconds
 									v.Vibrate(500);
 
@@ -126,11 +126,11 @@ namespace CardioDroid
 									IFileStore fileStore = Resolver.Resolve<IFileStore>();
 									// Progress is written only when a session file already exists.
 									// Otherwise the new step lives only in the handler.
-									if (fileStore.Exists("session_state.dat"))
+									if (fileStore.Exists(Constants.LAST_STATE_FILE_NAME))
 									{
 										SessionState state = activePathService.GetPathState();
 										state.CurrentStep = _geofenceHandler.CurrentStepNo;
-										fileStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(state));
+										fileStore.WriteFile(Constants.LAST_STATE_FILE_NAME, Resolver.Resolve<IJsonConverter>().SerializeObject(state));
 									}
 
 									// if app is in foreground...
@@ -144,7 +144,7 @@ namespace CardioDroid
 										// context. NoHistory keeps the step screen off the back
 										// stack.
 										viewIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.NoHistory);
-										viewIntent.PutExtra("WPTName", enteredWpt.name);
+										viewIntent.PutExtra(Constants.INTENT_EXTRA_WPTNAME, enteredWpt.name);
 										StartActivity(viewIntent);
 									}
 									else
@@ -161,7 +161,7 @@ namespace CardioDroid
 							}
 							else if (enteredWpt.type == "info") {
 								// vibra
-								Vibrator v = (Vibrator)GetSystemService("vibrator");
+								Vibrator v = (Vibrator)GetSystemService(VibratorService);
 								// Vibrate for 500 milliseconds
 								v.Vibrate(500);
 
@@ -247,7 +247,7 @@ namespace CardioDroid
 				Intent viewIntent = new Intent(Android.App.Application.Context, typeof(StepRilevaEAnnotaActivity));
 				viewIntent.SetAction(Intent.ActionView);
 				viewIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.NoHistory);
-				viewIntent.PutExtra("WPTName", enteredWpt.name);
+				viewIntent.PutExtra(Constants.INTENT_EXTRA_WPTNAME, enteredWpt.name);
 				// UpdateCurrent puts this waypoint's name in the PendingIntent that the request code
 				// may already hold.
 				builder.SetContentIntent(PendingIntent.GetActivity(this, 0, viewIntent, PendingIntentFlags.UpdateCurrent));
@@ -270,7 +270,7 @@ namespace CardioDroid
 		/// </summary>
 		private bool IsAppOnForeground(Context context)
 		{
-			ActivityManager activityManager = (ActivityManager) context.GetSystemService("activity");
+			ActivityManager activityManager = (ActivityManager) context.GetSystemService(Context.ActivityService);
 
 			IList<ActivityManager.RunningAppProcessInfo> appProcesses = activityManager.RunningAppProcesses;
 

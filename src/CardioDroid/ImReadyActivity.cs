@@ -460,10 +460,10 @@ namespace CardioDroid
 
             // Saved state is restored only on a fresh launch. When bundle is non-null the activity
             // is being recreated and the static services still hold the live state.
-            if (_fileStore.Exists("session_state.dat") && bundle == null)
+            if (_fileStore.Exists(Constants.LAST_STATE_FILE_NAME) && bundle == null)
             {
                 string sessionState = string.Empty;
-                var success = _fileStore.TryReadTextFile("session_state.dat", out sessionState);
+                var success = _fileStore.TryReadTextFile(Constants.LAST_STATE_FILE_NAME, out sessionState);
 
                 if (success)
                 {
@@ -563,7 +563,7 @@ namespace CardioDroid
                     Mint.LogEvent(string.Format("Inizio percorso {0}", _activePathService.ActivePath.Description));
                     CenterMap();
                     var stepIntent = new Intent (this, typeof(StepRilevaEAnnotaActivity));
-                    stepIntent.PutExtra("WPTName", _gpsService.GetStartingWaypointName());
+                    stepIntent.PutExtra(Constants.INTENT_EXTRA_WPTNAME, _gpsService.GetStartingWaypointName());
                     StartActivity(stepIntent);
                     FindViewById<TextView>(Resource.Id.txt_path_desc).Text = _activePathService.ActivePath.ExtraInfo[0].Titolo2;
                     FindViewById<TextView>(Resource.Id.txt_step_description_number).Text = "1";
@@ -724,9 +724,9 @@ namespace CardioDroid
         {
             // On completion the saved session is removed so it is not restored on the next launch.
             ViewConfiguration = INITIAL;
-            if (_fileStore.Exists("session_state.dat"))
+            if (_fileStore.Exists(Constants.LAST_STATE_FILE_NAME))
             {
-                _fileStore.DeleteFile("session_state.dat");
+                _fileStore.DeleteFile(Constants.LAST_STATE_FILE_NAME);
             }
         }
 
@@ -741,9 +741,9 @@ namespace CardioDroid
                 // again before another start is allowed.
                 _startDistance = Constants.MIN_START_DISTANCE + 1; 
                 var fileStore = Resolver.Resolve<IFileStore>();
-                if (fileStore.Exists("session_state.dat"))
+                if (fileStore.Exists(Constants.LAST_STATE_FILE_NAME))
                 {
-                    fileStore.DeleteFile("session_state.dat");
+                    fileStore.DeleteFile(Constants.LAST_STATE_FILE_NAME);
                 }
             });
         }

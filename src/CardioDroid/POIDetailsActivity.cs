@@ -32,8 +32,8 @@ namespace CardioDroid
         {
             base.OnCreate(bundle);
 
-			var lat = this.Intent.GetDoubleExtra ("POILat", -1);
-            var lon = this.Intent.GetDoubleExtra ("POILng", -1);
+			var lat = this.Intent.GetDoubleExtra (Constants.INTENT_EXTRA_LAT, -1);
+            var lon = this.Intent.GetDoubleExtra (Constants.INTENT_EXTRA_LON, -1);
 
 			var poiData = Resolver.Resolve<IPOIDataService>();
 

@@ -103,8 +103,8 @@ namespace CardioDroid
                     var intent = new Intent(_context, typeof(POIDetailsActivity));
                     // The detail screen finds the POI again by these coordinates, so two POIs must not
                     // share a position.
-                    intent.PutExtra("POILat", shown.Position.Latitude);
-                    intent.PutExtra("POILng", shown.Position.Longitude);
+                    intent.PutExtra(Constants.INTENT_EXTRA_LAT, shown.Position.Latitude);
+                    intent.PutExtra(Constants.INTENT_EXTRA_LON, shown.Position.Longitude);
                     _context.StartActivity(intent);
                 };
             }

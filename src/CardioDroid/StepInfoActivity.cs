@@ -34,7 +34,7 @@ namespace CardioDroid
 
             var log = Resolver.Resolve<ILogger> ();
 
-			String wptName = Intent.GetStringExtra ("WPTName");
+			String wptName = Intent.GetStringExtra (Constants.INTENT_EXTRA_WPTNAME);
 
 			var step = data.GetWaypointByName(wptName);
 
@@ -88,7 +88,7 @@ namespace CardioDroid
                 // The saved state is written at every phase, so a walk can be restored on the next launch.
                 SessionState pathSaveState = activePath.GetPathState();
                 pathSaveState.CurrentStep = Resolver.Resolve<IGeofenceHandlerService>().CurrentStepNo;
-                fileStore.WriteFile("session_state.dat", Resolver.Resolve<IJsonConverter>().SerializeObject(pathSaveState));
+                fileStore.WriteFile(Constants.LAST_STATE_FILE_NAME, Resolver.Resolve<IJsonConverter>().SerializeObject(pathSaveState));
 
                 // Only the first phase starts the background monitor and resets the geofence step
                 // counter before the path starts.

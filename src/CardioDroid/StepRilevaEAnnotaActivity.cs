@@ -92,7 +92,7 @@ namespace CardioDroid
 
 			// The waypoint name is needed by both next screens, which receive it again under the
 			// same key.
-			var wpname = Intent.GetStringExtra ("WPTName");
+			var wpname = Intent.GetStringExtra (Constants.INTENT_EXTRA_WPTNAME);
 
 			wpinfo = data.GetWaypointByName (wpname);
 			logger.Debug (TAG, "Step No: {0}", wpinfo.StepNumber);
@@ -159,14 +159,14 @@ namespace CardioDroid
 				// here and goes to StepInfoActivity.
 				if (wpinfo.StepNumber > 0) {
 					Intent goToNextStepScreenIntent = new Intent (this, typeof(StepScalaActivity));
-					goToNextStepScreenIntent.PutExtra ("WPTName", wpname);
-					goToNextStepScreenIntent.PutExtra ("CardioBeat", cardioTextInput.Text);
+					goToNextStepScreenIntent.PutExtra (Constants.INTENT_EXTRA_WPTNAME, wpname);
+					goToNextStepScreenIntent.PutExtra (Constants.INTENT_EXTRA_CARDIO, cardioTextInput.Text);
 					StartActivity (goToNextStepScreenIntent);
 				} else {
 					// int.Parse throws if the trimmed-non-empty text is not a whole number.
 					activePath.AnnotateStep (new StepAnnotation() { StepNo = 0, Cardio = int.Parse(cardioTextInput.Text)});
 					Intent goToNextStepScreenIntent = new Intent (this, typeof(StepInfoActivity));
-					goToNextStepScreenIntent.PutExtra ("WPTName", wpname);
+					goToNextStepScreenIntent.PutExtra (Constants.INTENT_EXTRA_WPTNAME, wpname);
 					StartActivity (goToNextStepScreenIntent);
 				} 
 				// Finished so that Back does not return to this step.

@@ -23,9 +23,9 @@ namespace CardioDroid
 
 			var activePath = Resolver.Resolve<IActivePathService> ();
 
-			var wpname = Intent.GetStringExtra ("WPTName");
+			var wpname = Intent.GetStringExtra (Constants.INTENT_EXTRA_WPTNAME);
 			var wpinfo = Resolver.Resolve<IGpsDataService> ().GetWaypointByName (wpname);
-			var cardio = int.Parse (Intent.GetStringExtra ("CardioBeat"));
+			var cardio = int.Parse (Intent.GetStringExtra (Constants.INTENT_EXTRA_CARDIO));
 
 			SetContentView (Resource.Layout.StepScala);
 
@@ -56,7 +56,7 @@ namespace CardioDroid
 					StartActivity (typeof(FinishActivity));
 				} else {
 					Intent nextPhaseIntent = new Intent (this, typeof(StepInfoActivity));
-					nextPhaseIntent.PutExtra ("WPTName", wpname);
+					nextPhaseIntent.PutExtra (Constants.INTENT_EXTRA_WPTNAME, wpname);
 					StartActivity (nextPhaseIntent);
 				}
 				// Finished so that Back does not return to this step.

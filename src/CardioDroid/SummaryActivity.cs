@@ -39,7 +39,7 @@ namespace CardioDroid
 			poiListButton.Click += (sender, e) => {
 				var descriptionIntent = new Intent(this,typeof(PathDescriptionActivity));
 				// viewConfig 1 asks PathDescriptionActivity for its POI list view.
-				descriptionIntent.PutExtra("viewConfig", 1);
+				descriptionIntent.PutExtra(Constants.INTENT_EXTRA_INFO_VIEW_CONFIG, 1);
 				this.StartActivity(descriptionIntent);
 				return;
 			};
