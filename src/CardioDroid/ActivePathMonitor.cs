@@ -175,8 +175,6 @@ namespace CardioDroid
 		protected override void OnHandleIntent(Intent intent)
 		{
 				
-			IFileStore fileStore = Resolver.Resolve<IFileStore>();
-			
 			IGeofenceHandlerService geofenceHandler = Resolver.Resolve<IGeofenceHandlerService>();
 			geofenceHandler.InfoDescription = string.Empty;
 
@@ -242,10 +240,9 @@ namespace CardioDroid
 				notification.SetContentIntent(pendingIntent);
 			}
 
-			var n = notification.Build();
 			var notificationManager = (NotificationManager) GetSystemService (NotificationService);
 			// A fixed id means each new notification replaces the previous one.
-			notificationManager.Notify(902350, n);
+			notificationManager.Notify(902350, notification.Build());
 		}
 
 		#region IMPORTANCE CheckIfIsAppOnForeground 

@@ -295,8 +295,7 @@ namespace CardioDroid
 
 		public override IBinder OnBind(Intent intent)
 		{
-			GeofenceTransitionBinder binder = new GeofenceTransitionBinder(this);
-			return binder;
+			return new GeofenceTransitionBinder(this);
 		}
 	}
 }

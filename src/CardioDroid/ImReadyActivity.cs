@@ -123,14 +123,14 @@ namespace CardioDroid
                 // dialog.
                 if (_gpsService.AvailablePaths[_currentPathIndex].Name == "XXX")
                 {
-                    btn_ready.Background = (this.Resources.GetDrawable(Resource.Drawable.prossimamente));
+                    btn_ready.Background = this.Resources.GetDrawable(Resource.Drawable.prossimamente);
                     btn_ready.Text = "PROSSIMAMENTE";
                     ma2gps.Enabled = false;
                     ma2gps.SetTextColor(this.Resources.GetColor(Resource.Color.GreyCardio));
                 }
                 else
                 {
-                    btn_ready.Background = (this.Resources.GetDrawable(Resource.Drawable.website_button));
+                    btn_ready.Background = this.Resources.GetDrawable(Resource.Drawable.website_button);
                     btn_ready.Text = "INIZIA IL PERCORSO";
                     ma2gps.Enabled = true;
                     ma2gps.SetTextColor(this.Resources.GetColor(Resource.Color.CardioBlue));
@@ -312,10 +312,10 @@ namespace CardioDroid
                     // Circle radius is in metres on the map, so the dot keeps its ground size
                     // while zooming.
                     circleOptions.InvokeRadius(5d);
-                    circleOptions.InvokeFillColor((int)Color.Magenta);
-                    circleOptions.InvokeStrokeColor((int)Color.Magenta);
+                    circleOptions.InvokeFillColor(Color.Magenta);
+                    circleOptions.InvokeStrokeColor(Color.Magenta);
 
-                    var circle = mapFragment.Map.AddCircle(circleOptions);
+                    mapFragment.Map.AddCircle(circleOptions);
                 }
             }
 
@@ -331,7 +331,7 @@ namespace CardioDroid
             }
             
             polylineOptions.InvokeWidth(10);
-            polylineOptions.InvokeColor((int) Color.Rgb(4, 72, 98));
+            polylineOptions.InvokeColor(Color.Rgb(4, 72, 98));
             mapFragment.Map.AddPolyline(polylineOptions);
         }
 
@@ -391,8 +391,6 @@ namespace CardioDroid
                 // Heights read as 0 until layout has run, so an early call centers the map with no
                 // top padding.
                 int paddingTop = FindViewById(Resource.Id.header_layout).Height;
-                int paddingBottom = FindViewById(Resource.Id.layout_footer).Height - FindViewById(Resource.Id.footer_inner_layout).Height;
-                int layoutWidth = FindViewById(Resource.Id.layout_footer).Width;
 
                 // NewLatLngBounds with padding needs the map view to have a size; the padding
                 // applies on all four sides.
@@ -450,8 +448,6 @@ namespace CardioDroid
                 {
                     InitializeLocationManager();
                 }
-                
-                List<POI> poiData = new List<POI>();
                 
                 GpsData gpsData = _gpsService.Data;
                 GpxWaypoint[] wpts = _gpsService.XmlFile.wpt;
@@ -540,7 +536,6 @@ namespace CardioDroid
             var readyButton = FindViewById<ResponsiveButton>(Resource.Id.btnReady);
             var backButton = FindViewById<Button>(Resource.Id.btnBack);
             var ma2gpsBtn = FindViewById<Button>(Resource.Id.btnMa2gps);
-            var timer = FindViewById<TextView>(Resource.Id.txt_actual_time);
 
             if (mapFragment.Map != null)
             {
@@ -927,7 +922,7 @@ namespace CardioDroid
             // afterwards does not block the start button again.
             if(_startDistance > Constants.MIN_START_DISTANCE)
             {
-                _startDistance = new Geo.Geometries.Point(_currentLocation.Coordinates.Latitude, _currentLocation.Coordinates.Longitude).Coordinate.CalculateDistance((_gpsService.Data.Waypoints)[0]).ConvertTo (DistanceUnit.Kilometer).Value;
+                _startDistance = new Geo.Geometries.Point(_currentLocation.Coordinates.Latitude, _currentLocation.Coordinates.Longitude).Coordinate.CalculateDistance(_gpsService.Data.Waypoints[0]).ConvertTo (DistanceUnit.Kilometer).Value;
         	}
         }
 

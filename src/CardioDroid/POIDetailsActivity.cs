@@ -190,8 +190,7 @@ namespace CardioDroid
         {
 
             int circleRadius = 20;
-            Bitmap bitmap;
-            bitmap = Bitmap.CreateBitmap(2 * circleRadius, 2 * circleRadius, Bitmap.Config.Argb8888);
+            Bitmap bitmap = Bitmap.CreateBitmap(2 * circleRadius, 2 * circleRadius, Bitmap.Config.Argb8888);
 
             Canvas canvas = new Canvas(bitmap);
 

@@ -174,8 +174,7 @@ namespace CardioDroid
 
 		public override Java.Lang.Object GetGroup (int groupPosition)
 		{
-			var session = new SessionHeader (_recordData [groupPosition]);
-			return session;
+			return new SessionHeader (_recordData [groupPosition]);
 		}
 
 		public override int GroupCount {

@@ -106,7 +106,7 @@ namespace Cardio.Core
 
 			if (cardioSteps.Count > 0) {
 				// Minutes are summed as doubles and then rounded to an int.
-				session.DurataInMinutes = Convert.ToInt32 (cardioSteps.Select (step => step.ElapsedTime.TotalMinutes).ToArray ().Sum ());
+				session.DurataInMinutes = Convert.ToInt32 (cardioSteps.Select (step => step.ElapsedTime.TotalMinutes).Sum ());
 				session.Cardio = cardioSteps.Average (annotation => annotation.Cardio);
 			}
 

@@ -392,16 +392,12 @@ namespace Cardio.Core
                 using var stream = fileStore.OpenReadFromAssets(gpxFileName);
 
                 _logger.Debug(TAG, "Opened {0}", gpxFileName);
-                
-                 _logger.Debug(TAG, "Opened {0}", gpxFileName);
 
 		        var serializer = new Gpx11Serializer();
 			    var wrapper = new StreamWrapper(stream);
                 wrapper.Position = 0;
                 try
                 {
-                    wrapper.Position = 0;
-                
                     using (XmlReader reader = XmlReader.Create(wrapper, new XmlReaderSettings { CloseInput = false }))
                     {
                         /* Pass the reader to XmlSerializer */
